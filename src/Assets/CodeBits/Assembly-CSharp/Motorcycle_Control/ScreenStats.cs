@@ -1,0 +1,13 @@
+using UnityEngine;
+
+public class ScreenStats : MonoBehaviour {
+	
+	void Start () {
+	
+	}
+	
+	void Update () {
+	
+	}
+	
+}

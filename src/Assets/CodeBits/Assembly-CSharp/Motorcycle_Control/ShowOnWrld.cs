@@ -1,0 +1,12 @@
+using UnityEngine;
+
+public class ShowOnWrld : MonoBehaviour {
+	
+	void Start () {
+	
+	}
+	
+	void Update () {
+	
+	}
+}

@@ -1,0 +1,5 @@
+using UnityEngine;
+
+public class OLDMotorcycle_Controller : MonoBehaviour
+{
+}
