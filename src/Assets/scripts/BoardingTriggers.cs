@@ -42,7 +42,7 @@ public class BoardingTriggers : MonoBehaviour
 
             }
             pickupTrigger = this;
-            MeshRadar.registerTarget(gameObject, doHyro: true);
+            MeshRadar.registerTarget(gameObject);
         }
 
         if (isExitTrigger)

@@ -61,7 +61,8 @@ public class LevelManager : MonoBehaviour {
 		if((currentLevelID >= 12) && (PlayerPrefs.GetInt("shownRateScreen")!=1))
 		{
 			if(Persistent.shownRateScreen==false){
-				Moo_LevelSelectSimple.show();
+				Persistent.shownRateScreen = true;
+				Moo_RateScreen.show();
 				
 			} else {
 				

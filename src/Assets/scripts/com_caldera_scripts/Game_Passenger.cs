@@ -191,7 +191,7 @@ public class Game_Passenger : MonoBehaviour {
 					Vector3 noY = new Vector3(Motorcycle_Controller.self.transform.position.x, this.transform.position.y, Motorcycle_Controller.self.transform.position.z);
 
 					transform.LookAt(noY);
-					Vector3 flatMyPos = Vector3.one;
+					Vector3 flatMyPos = Motorcycle_Controller.self.transform.position - this.transform.position;
 					flatMyPos.Scale(new Vector3(1,0,1));
 					float dist = flatMyPos.magnitude;
 					float ydist = Mathf.Abs(Motorcycle_Controller.self.transform.position.y - this.transform.position.y);
@@ -212,7 +212,7 @@ public class Game_Passenger : MonoBehaviour {
 						animDirty = false;
 						animation.Play("walk");
 					}
-					Vector3 flatMyPos = Vector3.one;
+					Vector3 flatMyPos = Motorcycle_Controller.self.transform.position - this.transform.position;
 					flatMyPos.Scale(new Vector3(1,0,1));
 					float dist = flatMyPos.magnitude;
 					float ydist = Mathf.Abs(Motorcycle_Controller.self.transform.position.y - this.transform.position.y);
@@ -240,7 +240,7 @@ public class Game_Passenger : MonoBehaviour {
 							}
 						}
 
-						Vector3 n2Y = Vector3.one;
+						Vector3 n2Y = Motorcycle_Controller.self.transform.position;
 						transform.LookAt(new Vector3(n2Y.x, transform.position.y, n2Y.z));
 					}
 
