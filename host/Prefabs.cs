@@ -146,7 +146,7 @@ namespace Seaplane
 			Transform t = root.transform;
 			DeleteTestStuff d = root.AddComponent<DeleteTestStuff>();
 			if (id < Motorcycle_Controller.timeArray.Length) d.timeAlloted = Motorcycle_Controller.timeArray[id];
-			d.isSeaplane = !isRescue && !isMissile;
+			d.isSeaplane = true;
 			d.isRescue = isRescue;
 			d.isTutorial = isRescue;
 			d.isMissile = isMissile;
@@ -160,7 +160,7 @@ namespace Seaplane
 			Shape("water", t, V(0f, -0.5f, 0f), V(600f, 1f, 600f), false, 4, "Water");
 			GameObject island = Shape("island", t, V(25f, 3f, 55f), V(16f, 6f, 16f), false, 10);
 			Obj("area_start", t, V(0f, 0.25f, 0f)).AddComponent<StartPoint>();
-			float pierZ = isMissile ? 45f : 12f;
+			float pierZ = isMissile ? 45f : (isRescue ? 30f : 12f);
 			Obj("area_midPoint", t, V(0f, 0f, pierZ));
 			Obj("area_end", t, V(0f, 0f, 100f));
 			if (Windy(level))
@@ -181,7 +181,7 @@ namespace Seaplane
 			d.cam_exit_targpos = Obj("cam_exit_targpos", t, V(6f, 5f, 90f));
 			d.cam_exit_looktarg = Obj("cam_exit_looktarg", t, V(0f, 0f, 100f));
 
-			if (d.isSeaplane)
+			if (!isRescue && !isMissile)
 			{
 				for (int i = 0; i < 3; i++)
 				{
@@ -193,7 +193,7 @@ namespace Seaplane
 			}
 			if (isRescue)
 			{
-				// a trawler going down: its deck is awash, level with the sea
+				// a trawler going down, its deck awash and level with the sea: the pier is on it
 				Shape("deck", t, V(0f, -0.5f, 30f), V(6f, 1f, 8f), false, 12);
 				for (int i = 0; i < 3; i++)
 				{
