@@ -171,6 +171,26 @@ namespace UnityEngine
 
 		public T GetComponent<T>() where T : Component { return owner.GetComponent<T>(); }
 		public Component GetComponent(Type type) { return owner.GetComponent(type); }
+		public T GetComponentInParent<T>() where T : Component
+		{
+			for (Transform p = transform; p != null; p = p.parent)
+			{
+				T c = p.gameObject.GetComponent<T>();
+				if (c != null) return c;
+			}
+			return null;
+		}
+		public T[] GetComponentsInChildren<T>() where T : Component
+		{
+			List<T> found = new List<T>();
+			Collect(transform, found);
+			return found.ToArray();
+		}
+		static void Collect<T>(Transform t, List<T> into) where T : Component
+		{
+			foreach (Component c in t.gameObject.components) if (c is T && !c.destroyed) into.Add((T)c);
+			foreach (Transform child in t.children) Collect(child, into);
+		}
 		public void SendMessage(string methodName, object value, SendMessageOptions options) { owner.SendMessage(methodName, value, options); }
 		public void SendMessageUpwards(string methodName, object value) { owner.SendMessageUpwards(methodName, value); }
 
