@@ -17,7 +17,7 @@ namespace Seaplane
 
 		public readonly List<string> opened = new List<string>();
 		public readonly List<string> errors = new List<string>();
-		public bool quit { get; private set; }
+		public bool quit { get; set; }
 		readonly TextWriter log;
 
 		Game(TextWriter log) { this.log = log; }

@@ -20,6 +20,7 @@ namespace Seaplane.Tests
 
 		static Play()
 		{
+			CultureInfo.DefaultThreadCurrentCulture = CultureInfo.InvariantCulture;
 			Thread.CurrentThread.CurrentCulture = CultureInfo.InvariantCulture;
 			Session = Game.Start(prefsFile, false);
 			Session.Frames(Game.settleFrames);
@@ -71,8 +72,9 @@ namespace Seaplane.Tests
 					case "moo_brief":
 					case "moo_vselect": Click("back"); break;
 					default:
+						// in a level: the exit button, or what it does while a hint holds the controls
 						if (CanClick("exit")) Click("exit");
-						else Frames(50);
+						else { Moo_Intro.show(); Frames(Game.settleFrames); }
 						break;
 				}
 			}
