@@ -12,7 +12,7 @@ namespace Seaplane
 {
 	public class Game
 	{
-		public const int settleFrames = 20;
+		public const int settleFrames = 25;
 		public const string usage = "commands: click NAME | key K[+K2...] [N] | tilt X Y Z | wait N | look | quit";
 
 		public readonly List<string> opened = new List<string>();

@@ -168,7 +168,7 @@ namespace Seaplane
 				GameObject windPoint = Obj("area_windPoint", t, V(0f, 10f, 50f));
 				windPoint.transform.forward = Vector3.right;
 			}
-			Shape("nofly", t, V(-40f, 10f, 60f), V(30f, 40f, 40f), true, 0, "OOBTrigger");
+			Shape("nofly", t, V(0f, 10f, -22f), V(40f, 40f, 20f), true, 0, "OOBTrigger");
 			float[] hoopZ = isMissile ? new float[] { 60f, 75f, 90f } : new float[] { 35f, 55f, 75f };
 			for (int i = 0; i < 3; i++) Hoop("hoop", t, V(0f, 3f + (i % 2), hoopZ[i]), i, false);
 
