@@ -279,7 +279,7 @@ namespace Seaplane
 			BriefReader reader = brief.AddComponent<BriefReader>();
 			reader.titleFont = SubText("title", brief.transform, V(-12f, 7f, 0f));
 			reader.contentFont = SubText("content", brief.transform, V(-12f, 4f, 0f));
-			reader.contentFont.transform.localScale = V(0.7f, 0.7f, 1f);
+			reader.contentFont.transform.localScale = V(0.65f, 0.65f, 1f);
 			Button("play", brief.transform, V(4f, -7f, 0f));
 			Button("back", brief.transform, V(-4f, -7f, 0f));
 

@@ -79,7 +79,7 @@ namespace UnityEngine
 		public Material material;
 		public Material sharedMaterial { get { return material; } set { material = value; } }
 
-		// the box of the transform, or of the text for a TextMesh
+		// the box of the transform, or of the drawn text for a TextMesh
 		public Bounds bounds
 		{
 			get
@@ -91,7 +91,7 @@ namespace UnityEngine
 				{
 					string[] lines = TextMesh.Plain(text.text).Split('\n');
 					int longest = 0;
-					foreach (string line in lines) longest = Math.Max(longest, line.Length);
+					foreach (string line in lines) longest = Math.Max(longest, line.TrimEnd().Length); // spaces at a line's end draw nothing
 					size = new Vector3(longest * text.characterSize * size.x, lines.Length * text.characterSize * size.y, 0f);
 				}
 				return new Bounds(transform.position, size);

@@ -226,6 +226,7 @@ public class LevelManager : MonoBehaviour {
 		
 		Persistent.toastTimer = 1;
 		
+		numPlays ++;
 		GoogleAnalytics.LogEvent("numplays","numplays","number of levels loaded",numPlays);
 		
 		
