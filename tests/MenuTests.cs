@@ -220,12 +220,12 @@ namespace Seaplane.Tests
 		[Fact]
 		public void Brief_TypesMissionTitleOneCharacterPerFrameAndWrapsContent()
 		{
-			AtLeast("levelMax", 2);
+			AtLeast("levelMax", 9);
 			ToLevelSelect();
-			Press("level_3");
+			Press("level_10");
 			Assert.Equal("moo_brief", Menu);
-			const string title = "Mission: 03: Blustery Day:";
-			const string content = "Little bit windy out, but nothing you can't handle. I'm sure your fare won't mind a little bit of turbulence.";
+			const string title = "Mission: 10: Damnable Deliveries";
+			const string content = "The winds are stopping these poor folks crossing a tiny stretch of water. I gave them my assurances that you could handle this!";
 			System.Func<string> typed = () => Shown.Split('\n').First(l => l.StartsWith("Mission:"));
 			string before = typed();
 			Frames(4);
@@ -233,7 +233,7 @@ namespace Seaplane.Tests
 			Assert.Equal(before.Length + 4, after.Length);
 			Assert.StartsWith(after, title);
 
-			Assert.True(WaitFor(() => Shown.Contains(content.Substring(content.Length - 12)), 400), Shown);
+			Assert.True(WaitFor(() => Shown.Contains(content.Substring(content.LastIndexOf(' ') + 1)), 400), Shown);
 			List<string> lines = Shown.Split('\n').SkipWhile(l => l != title).Skip(1).TakeWhile(l => !l.StartsWith("[")).ToList();
 			Assert.True(lines.Count > 2, string.Join("\n", lines));
 			Assert.Equal(content, string.Join(" ", lines));

@@ -39,7 +39,7 @@ namespace Seaplane.Tests
 
 		public static void Click(string name)
 		{
-			Assert.True(Session.Click(name), "nothing visible to click named " + name + "\n" + Shown);
+			if (!Session.Click(name)) Assert.Fail("nothing visible to click named " + name + "\n" + Shown);
 		}
 
 		public static bool CanClick(string name) { return Seaplane.Game.Clickables().Any(c => c.name == name); }
@@ -57,7 +57,11 @@ namespace Seaplane.Tests
 			for (int i = 0; i < 30; i++)
 			{
 				string menu = Menu;
-				if (menu == "moo_levelselectsimple" && LevelManager.currentWorld == world) return;
+				if (menu == "moo_levelselectsimple" && LevelManager.currentWorld == world)
+				{
+					WaitFor(() => Time.timeScale == 1f, 200); // a hint's pause eases off
+					return;
+				}
 				switch (menu)
 				{
 					case "moo_backscreen": Click("no"); break;
