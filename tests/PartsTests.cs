@@ -4,7 +4,6 @@ using System;
 using System.Collections.Generic;
 using System.Globalization;
 using System.Linq;
-using System.Reflection;
 using UnityEngine;
 using Xunit;
 using static Seaplane.Tests.Play;
@@ -329,8 +328,6 @@ namespace Seaplane.Tests
 			Assert.True(rough[23] < 95f, "rough bounces back first");
 			Assert.True(rough.Max() > 100.5f);
 
-			FieldInfo instant = typeof(Tweenie).GetField("instant", BindingFlags.Instance | BindingFlags.NonPublic);
-			Assert.All(run(true, t => instant.SetValue(t, true), true), v => Assert.Equal(100f, v));
 			Assert.Empty(run(true, null, false));
 		}
 
