@@ -422,9 +422,10 @@ namespace UnityEngine
 			}
 		}
 
+		// a behaviour that comes alive during a phase waits for the next frame's
 		static void RunPhase(string name)
 		{
-			foreach (MonoBehaviour mb in behaviours.ToArray())
+			foreach (MonoBehaviour mb in behaviours.Where(Live).ToArray())
 			{
 				if (!Live(mb)) continue;
 				MethodInfo m = FindMethod(mb.GetType(), name);
