@@ -5,6 +5,7 @@ using static Seaplane.Tests.Play;
 
 namespace Seaplane.Tests
 {
+	[Collection("game")]
 	public class FlightTests
 	{
 		static Game_Seaplane.gameState Fare { get { return Game_Seaplane.gState; } }

@@ -9,6 +9,7 @@ using static Seaplane.Tests.Play;
 
 namespace Seaplane.Tests
 {
+	[Collection("game")]
 	public class MenuTests
 	{
 		readonly int errorsBefore = Session.errors.Count;
@@ -366,7 +367,9 @@ namespace Seaplane.Tests
 		[Fact]
 		public void LevelButtons_Pack2UsesLevelMax2AndBadgesShowTimeAndHoopsOnUnlockedLevels()
 		{
-			var kept = Keep("levelMax", "levelMax2", "completed_4", "timePassed_1", "hoopsPassed_1", "timePassed_3", "hoopsPassed_3", "timePassed_20", "hoopsPassed_20");
+			var kept = Keep("levelMax", "levelMax2", "completed_4", "timePassed_1", "hoopsPassed_1", "timePassed_2", "hoopsPassed_2", "timePassed_3", "hoopsPassed_3", "timePassed_20", "hoopsPassed_20");
+			PlayerPrefs.DeleteKey("timePassed_2");
+			PlayerPrefs.DeleteKey("hoopsPassed_2");
 			PlayerPrefs.SetInt("levelMax", 2);
 			PlayerPrefs.DeleteKey("levelMax2"); // pack 2 never played: its first level is open
 			PlayerPrefs.SetInt("completed_4", 1);

@@ -11,6 +11,7 @@ using Object = UnityEngine.Object;
 
 namespace Seaplane.Tests
 {
+	[Collection("game")]
 	public class PartsTests
 	{
 		const string store = "https://play.google.com/store/apps/developer?id=veldevan+Games";

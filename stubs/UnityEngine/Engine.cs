@@ -158,7 +158,7 @@ namespace UnityEngine
 			{
 				foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
 				{
-					if (f.IsInitOnly || (f.Attributes & FieldAttributes.NotSerialized) != 0) continue;
+					if (f.IsInitOnly || f.IsDefined(typeof(NonSerializedAttribute), false)) continue;
 					if (!f.IsPublic && f.GetCustomAttribute<SerializeField>() == null) continue;
 					if (f.GetValue(c) != null) continue;
 					Type ft = f.FieldType;
