@@ -480,6 +480,21 @@ namespace Seaplane.Tests
 		}
 
 		[Fact]
+		public void NumPlays_EachLoadedLevelCountsAndFirstPlayObjectsGoAfterTwo()
+		{
+			StartLevel(1);
+			int before = LevelManager.numPlays;
+			StartLevel(1);
+			Assert.Equal(before + 1, LevelManager.numPlays);
+			Assert.Equal(before + 1, PlayerPrefs.GetInt("numPlays"));
+			while (LevelManager.numPlays <= 2) StartLevel(1);
+			GameObject firstPlays = new GameObject("firstplays_again");
+			firstPlays.AddComponent<NumPlaysConditional>();
+			Frames(2);
+			Assert.True(firstPlays == null);
+		}
+
+		[Fact]
 		public void Scenery_MenusFitTheScreenCountTouchesAndBrakeTheHangarPlane()
 		{
 			ToLevelSelect();
