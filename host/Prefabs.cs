@@ -151,6 +151,7 @@ namespace Seaplane
 			d.isTutorial = isRescue;
 			d.isMissile = isMissile;
 			d.doShowTutorial = Is(tutorial, level);
+			d.doForceShowDropzone = isRescue && !d.doShowTutorial;
 			d.enableRain = Is(rain, level);
 			d.enableLightning = Is(lightning, level);
 			d.skyNight = Is(night, level);

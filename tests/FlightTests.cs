@@ -251,6 +251,24 @@ namespace Seaplane.Tests
 		}
 
 		[Fact]
+		public void Rescue_WithoutTheTutorialTheDropZoneIsStillShownOnce()
+		{
+			StartLevel(7);
+			Assert.False(DeleteTestStuff.showTutorial);
+			Editor(true);
+			Key(KeyCode.Space);
+			Key(KeyCode.V, 3);
+			Editor(false);
+			Assert.True(WaitFor(() => Game_Passenger.numLifted == 3), Game.Status());
+			Assert.True(WaitFor(() => Instructor.isBusy, 5), Shown);
+			Assert.Same(DeleteTestStuff.current.cam_dropzone_targpos.transform, CameraFollow2D.self.camPosTarget);
+			Assert.Contains("Get to the drop zone!", Shown);
+			Assert.True(WaitFor(() => !Instructor.isBusy, 300), Shown);
+			Frames(50);
+			Assert.False(Instructor.isBusy);
+		}
+
+		[Fact]
 		public void Missiles_MarkedTargetsAreHitAndBurnThenTheExitOpens()
 		{
 			StartLevel(9);
