@@ -197,6 +197,7 @@ namespace Seaplane.Tests
 			Assert.True(WaitFor(() => LevelManager.playing && Motorcycle_Controller.goodToGo), Shown);
 			Assert.Equal(8, LevelManager.currentLevelID);
 			Assert.True(Plane.transform.position.z < 1f);
+			Assert.True(WaitFor(() => Shown.Contains("[Points: 0/3]"), 20), Shown);
 			Assert.True(AdmobAd.Instance().interstitialsLoaded >= interstitials);
 		}
 

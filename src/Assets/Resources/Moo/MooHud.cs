@@ -54,6 +54,7 @@ public class MooHud : MonoBehaviour {
 		if(self != null)
 		{
 			self.topText.text = string.Empty;
+			lastTopText = string.Empty;
 			hide(self.topText);
 			
 			
