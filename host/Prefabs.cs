@@ -8,16 +8,16 @@ namespace Seaplane
 {
 	static class Prefabs
 	{
-		public static readonly int[] night = { 2, 5, 13, 25, 36 };
-		public static readonly int[] rain = { 5, 11, 12, 21, 23 };
-		public static readonly int[] lightning = { 2, 25 };
-		public static readonly int[] rescue = { 4, 7, 12 };
-		public static readonly int[] missile = { 9 };
-		public static readonly int[] tutorial = { 1, 2, 3, 4, 5 };
+		static readonly int[] night = { 2, 5, 13, 25, 36 };
+		static readonly int[] rain = { 5, 11, 12, 21, 23 };
+		static readonly int[] lightning = { 2, 25 };
+		static readonly int[] rescue = { 4, 7, 12 };
+		static readonly int[] missile = { 9 };
+		static readonly int[] tutorial = { 1, 2, 3, 4, 5 };
 		// Moo_LoadingScreen warns of wind where levelCache - 1 is in its windyLevels
 		static readonly int[] windyLevels = { 2, 3, 5, 10, 11, 12, 20, 23, 25, 27, 32, 38, 40 };
 
-		public static bool Windy(int level) { return Array.IndexOf(windyLevels, level - 2) > -1; }
+		static bool Windy(int level) { return Array.IndexOf(windyLevels, level - 2) > -1; }
 		static bool Is(int[] table, int level) { return Array.IndexOf(table, level) > -1; }
 
 		public static void Register()

@@ -8,7 +8,7 @@ namespace Seaplane
 {
 	static class Scenes
 	{
-		public static readonly Vector3 uiCenter = new Vector3(0f, 1000f, 10f);
+		static readonly Vector3 uiCenter = new Vector3(0f, 1000f, 10f);
 
 		public static void Register()
 		{

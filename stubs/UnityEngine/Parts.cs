@@ -66,7 +66,6 @@ namespace UnityEngine
 		public Texture mainTexture;
 		public Vector2 mainTextureOffset;
 
-		public Material() { }
 		public Material(string name) { this.name = name; }
 
 		public void SetFloat(string propertyName, float value) { floats[propertyName] = value; }
@@ -77,7 +76,6 @@ namespace UnityEngine
 	{
 		public bool enabled = true;
 		public Material material;
-		public Material sharedMaterial { get { return material; } set { material = value; } }
 
 		// the box of the transform, or of the drawn text for a TextMesh
 		public Bounds bounds
@@ -164,7 +162,6 @@ namespace UnityEngine
 
 		public AnimationState this[string name] { get { return states.Find(s => s.name == name); } }
 		public bool isPlaying { get { return playing != null; } }
-		public bool IsPlaying(string name) { return playing == name; }
 
 		public void AddClip(AnimationClip clip, string newName) { states.Add(new AnimationState { name = newName }); }
 		public bool Play(string animation)
@@ -204,7 +201,6 @@ namespace UnityEngine
 		public float maxEmission;
 		public Vector3 worldVelocity;
 
-		public int particleCount { get { return list.Count; } }
 		public Particle[] particles { get { return list.ToArray(); } set { list = new List<Particle>(value); } }
 		public void Emit(int count)
 		{
@@ -226,7 +222,7 @@ namespace UnityEngine
 
 	public delegate void AndroidJavaRunnable();
 
-	public class AndroidJavaObject : IDisposable
+	public class AndroidJavaObject
 	{
 		public AndroidJavaObject(string className, params object[] args) { }
 
@@ -235,7 +231,6 @@ namespace UnityEngine
 		public void CallStatic(string methodName, params object[] args) { }
 		public T CallStatic<T>(string methodName, params object[] args) { return Nothing<T>(); }
 		public T GetStatic<T>(string fieldName) { return Nothing<T>(); }
-		public void Dispose() { }
 
 		// a call that returns a Java object gives a new empty one, so callers go on
 		static T Nothing<T>()
@@ -252,8 +247,7 @@ namespace UnityEngine
 
 	public class AndroidJavaProxy
 	{
-		public readonly string javaInterface;
-		public AndroidJavaProxy(string javaInterface) { this.javaInterface = javaInterface; }
+		public AndroidJavaProxy(string javaInterface) { }
 	}
 
 	public static class AndroidJNI

@@ -87,7 +87,6 @@ namespace UnityEngine
 	{
 		public Collider collider;
 		public Vector3 point;
-		public Vector3 normal;
 		public float distance;
 		public Transform transform { get { return collider != null ? collider.transform : null; } }
 	}
@@ -107,12 +106,7 @@ namespace UnityEngine
 			return ((long)lo << 32) | (uint)hi;
 		}
 
-		public static void IgnoreCollision(Collider collider1, Collider collider2) { IgnoreCollision(collider1, collider2, true); }
-		public static void IgnoreCollision(Collider collider1, Collider collider2, bool ignore)
-		{
-			if (ignore) ignored.Add(Key(collider1, collider2));
-			else ignored.Remove(Key(collider1, collider2));
-		}
+		public static void IgnoreCollision(Collider collider1, Collider collider2) { ignored.Add(Key(collider1, collider2)); }
 
 		public static bool Raycast(Ray ray, out RaycastHit hitInfo) { return Raycast(ray.origin, ray.direction, out hitInfo, float.PositiveInfinity, DefaultRaycastLayers); }
 		public static bool Raycast(Ray ray, out RaycastHit hitInfo, float maxDistance) { return Raycast(ray.origin, ray.direction, out hitInfo, maxDistance, DefaultRaycastLayers); }
@@ -133,18 +127,7 @@ namespace UnityEngine
 				hitInfo.distance = t;
 				hitInfo.point = ray.GetPoint(t);
 			}
-			if (hitInfo.collider == null) return false;
-			hitInfo.normal = Normal(hitInfo.collider.bounds, hitInfo.point);
-			return true;
-		}
-
-		static Vector3 Normal(Bounds b, Vector3 p)
-		{
-			Vector3 d = p - b.center, e = b.extents;
-			float nx = Math.Abs(d.x / Math.Max(e.x, 1e-6f)), ny = Math.Abs(d.y / Math.Max(e.y, 1e-6f)), nz = Math.Abs(d.z / Math.Max(e.z, 1e-6f));
-			if (ny >= nx && ny >= nz) return new Vector3(0, Math.Sign(d.y), 0);
-			if (nx >= nz) return new Vector3(Math.Sign(d.x), 0, 0);
-			return new Vector3(0, 0, Math.Sign(d.z));
+			return hitInfo.collider != null;
 		}
 
 		internal static void Step(float dt)
