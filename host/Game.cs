@@ -153,10 +153,19 @@ namespace Seaplane
 			return "none";
 		}
 
+		// the badges (timer and hoops, on or off) showing under owner, and not under another button
+		static string Badges(Component owner, MooClick button)
+		{
+			string[] badges = { "sub_timer_on", "sub_timer_off", "sub_hoops_on", "sub_hoops_off" };
+			return string.Concat(owner.GetComponentsInChildren<Transform>().Where(t => badges.Contains(t.name) && Visible(t) && t.GetComponentInParent<MooClick>() == button).Select(t => " " + t.name));
+		}
+
 		public string Screen()
 		{
 			StringBuilder sb = new StringBuilder();
-			sb.Append("== ").Append(MenuName()).Append(" ==\n");
+			sb.Append("== ").Append(MenuName()).Append(" ==");
+			if (MooManager.self != null && MooManager.self.currentMenu != null) sb.Append(Badges(MooManager.self.currentMenu, null));
+			sb.Append('\n');
 			HashSet<string> seen = new HashSet<string>();
 			List<MooClick> clickables = Clickables().ToList();
 			foreach (GUIText g in UnityEngine.Object.FindObjectsOfType<GUIText>())
@@ -176,6 +185,7 @@ namespace Seaplane
 				{
 					if (Visible(tm) && tm != c.GetComponent<TextMesh>()) sb.Append(' ').Append(string.Join(" ", Lines(tm.text)));
 				}
+				sb.Append(Badges(c, c));
 				sb.Append('\n');
 			}
 			string status = Status();

@@ -150,6 +150,7 @@ namespace Seaplane
 			d.isRescue = isRescue;
 			d.isTutorial = isRescue;
 			d.isMissile = isMissile;
+			d.startEarly = isMissile;
 			d.doShowTutorial = Is(tutorial, level);
 			d.doForceShowDropzone = isRescue && !d.doShowTutorial;
 			d.enableRain = Is(rain, level);

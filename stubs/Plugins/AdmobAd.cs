@@ -1,17 +1,12 @@
-// Stand-in for the AdMob ads plugin (AdmobAd): no ad network here. It keeps what it was told and shows nothing.
+// Stand-in for the AdMob ads plugin (AdmobAd): no ad network here. It shows nothing; each call is written to the log.
+using UnityEngine;
+
 public class AdmobAd
 {
 	public enum BannerAdType { BannerAdType_Banner, BannerAdType_Smart }
 	public enum AdLayout { AdTop, AdBottom }
 
 	static AdmobAd instance;
-
-	public int interstitialsLoaded;
-	public bool lastInterstitialHidden;
-	public BannerAdType bannerType;
-	public AdLayout bannerLayout;
-	public bool bannerLoaded;
-	public bool bannerShown;
 
 	public static AdmobAd Instance()
 	{
@@ -21,17 +16,14 @@ public class AdmobAd
 
 	public void LoadInterstitialAd(bool _hideInterstitial)
 	{
-		interstitialsLoaded++;
-		lastInterstitialHidden = _hideInterstitial;
+		Debug.Log("AdmobAd: LoadInterstitialAd hide " + _hideInterstitial);
 	}
 
 	public void LoadBannerAd(BannerAdType type, AdLayout layout)
 	{
-		bannerType = type;
-		bannerLayout = layout;
-		bannerLoaded = true;
+		Debug.Log("AdmobAd: LoadBannerAd " + type + " " + layout);
 	}
 
-	public void ShowBannerAd() { bannerShown = true; }
-	public void HideBannerAd() { bannerShown = false; }
+	public void ShowBannerAd() { Debug.Log("AdmobAd: ShowBannerAd"); }
+	public void HideBannerAd() { Debug.Log("AdmobAd: HideBannerAd"); }
 }

@@ -214,7 +214,6 @@ namespace UnityEngine
 	public class AsyncOperation
 	{
 		public bool isDone { get; internal set; }
-		public float progress { get { return isDone ? 1f : 0f; } }
 	}
 
 	public class MonoBehaviour : Behaviour

@@ -158,10 +158,8 @@ namespace UnityEngine
 	public class Animation : Behaviour
 	{
 		List<AnimationState> states = new List<AnimationState>();
-		string playing;
 
 		public AnimationState this[string name] { get { return states.Find(s => s.name == name); } }
-		public bool isPlaying { get { return playing != null; } }
 
 		public void AddClip(AnimationClip clip, string newName) { states.Add(new AnimationState { name = newName }); }
 		public bool Play(string animation)
@@ -171,10 +169,9 @@ namespace UnityEngine
 				Debug.LogWarning("The animation state " + animation + " could not be played because it couldn't be found!");
 				return false;
 			}
-			playing = animation;
 			return true;
 		}
-		public void Stop() { playing = null; }
+		public void Stop() { }
 	}
 
 	public struct Particle
@@ -227,8 +224,6 @@ namespace UnityEngine
 		public AndroidJavaObject(string className, params object[] args) { }
 
 		public void Call(string methodName, params object[] args) { }
-		public T Call<T>(string methodName, params object[] args) { return Nothing<T>(); }
-		public void CallStatic(string methodName, params object[] args) { }
 		public T CallStatic<T>(string methodName, params object[] args) { return Nothing<T>(); }
 		public T GetStatic<T>(string fieldName) { return Nothing<T>(); }
 

@@ -167,7 +167,6 @@ namespace UnityEngine
 
 	public static class Resources
 	{
-		public static Object Load(string path) { return Engine.LoadAsset(path); }
 		public static Object Load(string path, Type systemTypeInstance)
 		{
 			Object o = Engine.LoadAsset(path);
