@@ -10,15 +10,35 @@ namespace Seaplane.Tests
 	{
 		static Game_Seaplane.gameState Fare { get { return Game_Seaplane.gState; } }
 
-		// taxi to the boarding pier (the editor's V), let the passengers board (a stick move skips the walk)
+		// goes on until the plane is past z, as a player watches it come up to a pier
+		static void Until(float z, int maxFrames = 1500)
+		{
+			Assert.True(WaitFor(() => Plane.transform.position.z > z, maxFrames), Game.Status());
+		}
+
+		// throttle up, taxi and brake to a stop at the boarding pier (z=12): the passengers come out
+		static void ToPier()
+		{
+			Key(KeyCode.Space);
+			Until(10.3f);
+			Key(KeyCode.LeftAlt, 40);
+			Assert.True(WaitFor(() => Fare == Game_Seaplane.gameState.pickup, 100), Game.Status());
+		}
+
+		// on a rescue level: steer a little into the wind and brake to a stop at the trawler's pier (z=30)
+		static void ToTrawler()
+		{
+			Key(KeyCode.Space, 100);
+			Key(KeyCode.LeftArrow, 8);
+			Until(27f);
+			Key(KeyCode.LeftAlt, 40);
+		}
+
+		// stops at the pier of a level and lets the passengers board (a stick move skips the walk)
 		static void Board(int level)
 		{
 			StartLevel(level);
-			Editor(true);
-			Key(KeyCode.Space);
-			Key(KeyCode.V, 3);
-			Editor(false);
-			Assert.True(WaitFor(() => Fare == Game_Seaplane.gameState.pickup), Shown);
+			ToPier();
 			Key(KeyCode.LeftArrow, 3);
 			Assert.True(WaitFor(() => Fare == Game_Seaplane.gameState.flight), Shown);
 		}
@@ -58,23 +78,30 @@ namespace Seaplane.Tests
 		}
 
 		[Fact]
-		public void Fare_PassengersBoardFlyToTheExitAndLeave()
+		public void Fare_PassengersBoardFlyTheHoopsToTheExitAndLeave()
 		{
 			StartLevel(3);
-			Editor(true);
-			Key(KeyCode.Space);
-			Key(KeyCode.V, 3);
-			Assert.True(WaitFor(() => Fare == Game_Seaplane.gameState.pickup), Shown);
+			ToPier();
 			Assert.Equal(3, Game_Seaplane.maxPassengers);
 			Assert.True(WaitFor(() => Game_Seaplane.cleanupList.Any(p => p.myState == Game_Seaplane.charState.running)), Shown);
 			Assert.True(WaitFor(() => Fare == Game_Seaplane.gameState.flight), Shown);
 			Assert.All(Game_Seaplane.cleanupList, p => Assert.Equal(Game_Seaplane.charState.inside, p.myState));
-			Key(KeyCode.B, 3);
-			Editor(false);
-			Assert.True(WaitFor(() => Fare == Game_Seaplane.gameState.dropoff), Shown);
+			Key(KeyCode.Space, 100);
+			Key(KeyCode.DownArrow, 250);
+			Until(50f);
+			Key(KeyCode.UpArrow, 30); // level off for the low last hoop
+			Until(80f);
+			Key(KeyCode.LeftAlt); // throttle to idle, nose down to land, brake into the exit pier (z=100)
+			Key(KeyCode.UpArrow, 40);
+			Until(97f);
+			Key(KeyCode.LeftAlt, 40);
+			Assert.True(WaitFor(() => Fare == Game_Seaplane.gameState.dropoff), Game.Status());
+			Assert.Equal(3, LoopScript.numCollected);
 			Assert.True(WaitFor(() => Game_Seaplane.cleanupList.All(p => p.gameObject.activeSelf && p.myState == Game_Seaplane.charState.exiting)), Shown);
 			Assert.True(WaitFor(() => Menu == "moo_levelpassed"), Shown);
 			Assert.All(Game_Seaplane.cleanupList, p => Assert.Equal(Game_Seaplane.charState.donesies, p.myState));
+			Frames(100);
+			Assert.StartsWith("== moo_levelpassed == sub_hoops_on sub_timer_on\n3 of 3", Shown);
 			Assert.Empty(Session.errors);
 		}
 
@@ -135,11 +162,7 @@ namespace Seaplane.Tests
 		{
 			StartLevel(3);
 			PlayerPrefs.DeleteKey("timePassed_2");
-			Editor(true);
-			Key(KeyCode.Space);
-			Key(KeyCode.V, 3);
-			Editor(false);
-			Assert.True(WaitFor(() => Fare == Game_Seaplane.gameState.pickup), Shown);
+			ToPier();
 			float boarding = Motorcycle_Controller.timeLeft;
 			Assert.Equal(Motorcycle_Controller.timeArray[2], boarding);
 			Frames(50);
@@ -192,13 +215,11 @@ namespace Seaplane.Tests
 			Key(KeyCode.Space);
 			Assert.True(WaitFor(() => Menu == "moo_levelfailed", 2000), Game.Status());
 			Assert.False(LevelManager.playing);
-			int interstitials = AdmobAd.Instance().interstitialsLoaded;
 			Key(KeyCode.R);
 			Assert.True(WaitFor(() => LevelManager.playing && Motorcycle_Controller.goodToGo), Shown);
 			Assert.Equal(8, LevelManager.currentLevelID);
 			Assert.True(Plane.transform.position.z < 1f);
 			Assert.True(WaitFor(() => Shown.Contains("[Points: 0/3]"), 20), Shown);
-			Assert.True(AdmobAd.Instance().interstitialsLoaded >= interstitials);
 		}
 
 		[Fact]
@@ -230,24 +251,21 @@ namespace Seaplane.Tests
 			Assert.Equal(3, Game_Passenger.maxPassengers);
 			Game_Tutorial.attemptDrop();
 			Assert.Equal(-1f, Game_Passenger.triggerShowExit);
-			Editor(true);
-			Key(KeyCode.Space);
-			Key(KeyCode.V, 3);
-			Editor(false);
+			ToTrawler();
 			Assert.True(WaitFor(() => Game_Passenger.cleanupList.Any(p => p.myState == Game_Passenger.charState.running)), Game.Status());
 			Assert.True(WaitFor(() => Game_Passenger.numLifted == 3), Game.Status());
 			Assert.Contains("Get to the drop zone!", Shown);
 			Assert.True(WaitFor(() => Time.timeScale == 1f && !Instructor.isBusy), Shown);
 			Key(KeyCode.Space);
+			Key(KeyCode.LeftArrow, 16); // into the wind
 			Assert.True(WaitFor(() => Object.FindObjectsOfType<Parachuter>().Length == 3, 2000), Game.Status());
 			Assert.Contains("Passengers away!", Shown);
 			Assert.False(LevelScript.canLand);
 			Assert.True(WaitFor(() => LevelScript.canLand, 2000), Shown);
 			Assert.True(WaitFor(() => Shown.Contains("Make your way to the exit landing zone!"), 200), Shown);
 			Assert.Contains(BoardingTriggers.exitTrigger.gameObject, MeshRadar.targetList);
-			Editor(true);
-			Key(KeyCode.B, 3);
-			Editor(false);
+			Until(97f);
+			Key(KeyCode.LeftAlt, 40);
 			Assert.True(WaitFor(() => Menu == "moo_levelpassed"), Game.Status());
 		}
 
@@ -256,10 +274,7 @@ namespace Seaplane.Tests
 		{
 			StartLevel(7);
 			Assert.False(DeleteTestStuff.showTutorial);
-			Editor(true);
-			Key(KeyCode.Space);
-			Key(KeyCode.V, 3);
-			Editor(false);
+			ToTrawler();
 			Assert.True(WaitFor(() => Game_Passenger.numLifted == 3), Game.Status());
 			Assert.True(WaitFor(() => Instructor.isBusy, 5), Shown);
 			Assert.Same(DeleteTestStuff.current.cam_dropzone_targpos.transform, CameraFollow2D.self.camPosTarget);
@@ -275,6 +290,7 @@ namespace Seaplane.Tests
 			StartLevel(9);
 			Assert.True(WaitFor(() => !BoardingTriggers.exitTrigger.gameObject.activeSelf, 50));
 			Key(KeyCode.Space, 150);
+			Assert.True(Motorcycle_Controller.timeLeft < Motorcycle_Controller.timeArray[8] - 2f, "no pier here: the clock runs from the start");
 			Assert.True(WaitFor(() => Shown.Contains("marked 3"), 100), Game.Status());
 			Assert.NotNull(TargetDisplay.lastValidMissileTarget);
 			Key(KeyCode.DownArrow, 120);
@@ -282,14 +298,19 @@ namespace Seaplane.Tests
 			Assert.True(Motorcycle_Controller.altitude > 0.5f, Game.Status());
 			Key(KeyCode.F, 2);
 			Assert.Equal(2, MissileHandler.missileList.Count);
+			Key(KeyCode.DownArrow, 50); // climb over them
 			Assert.True(WaitFor(() => TargetLocator.numTargsLeft() == 0, 600), Game.Status());
 			Assert.True(MissileHandler.fireList.Count(f => f.gameObject.activeSelf) >= 1);
 			Assert.True(WaitFor(() => LevelScript.canLand, 100), Game.Status());
 			Assert.True(BoardingTriggers.exitTrigger.gameObject.activeSelf);
 			Assert.Contains("Now land safely!", Shown);
-			Editor(true);
-			Key(KeyCode.B, 3);
-			Editor(false);
+			Until(60f);
+			Key(KeyCode.LeftAlt); // throttle to idle and nose down: land, then taxi to the exit pier (z=100)
+			Key(KeyCode.UpArrow, 60);
+			Assert.True(WaitFor(() => Plane.onWater, 300), Game.Status());
+			Key(KeyCode.Space);
+			Until(97f);
+			Key(KeyCode.LeftAlt, 40);
 			Assert.True(WaitFor(() => Menu == "moo_levelpassed"), Game.Status());
 		}
 
@@ -362,11 +383,8 @@ namespace Seaplane.Tests
 				Click("camera");
 				Assert.Contains("[camera] Camera: " + view, Shown);
 				Assert.Equal(view == "Pilot", CameraFollow2D.doFixedCam);
+				if (view == "Pilot") Assert.Equal(Plane.camtargPosFixed.transform.position, Camera.main.transform.position);
 			}
-			Click("camera");
-			Frames(5);
-			Assert.Equal(Plane.camtargPosFixed.transform.position, Camera.main.transform.position);
-			for (int i = 0; i < 4; i++) Click("camera");
 		}
 
 		[Fact]
@@ -375,11 +393,7 @@ namespace Seaplane.Tests
 			StartLevel(3);
 			Assert.Contains(BoardingTriggers.pickupTrigger.gameObject, MeshRadar.targetList);
 			Assert.True(WaitFor(() => Shown.Contains("radar 2 dots needle 270"), 30), Game.Status());
-			Key(KeyCode.Space);
-			Editor(true);
-			Key(KeyCode.V, 3);
-			Editor(false);
-			Assert.True(WaitFor(() => Fare == Game_Seaplane.gameState.pickup), Shown);
+			ToPier();
 			Assert.DoesNotContain(BoardingTriggers.pickupTrigger.gameObject, MeshRadar.targetList);
 			Key(KeyCode.LeftArrow, 3);
 			Assert.True(WaitFor(() => Fare == Game_Seaplane.gameState.flight), Shown);

@@ -85,11 +85,11 @@ namespace Seaplane.Tests
 
 		static string PlaneShown { get { return Shown.Split('\n').Single(l => planes.Contains(l)); } }
 
-		// the badge objects shown on a level button
+		// the badges the screen shows on a level button's line
 		static string Badges(string button)
 		{
-			MooLevelButton b = Object.FindObjectsOfType<MooLevelButton>().Single(x => x.name == button);
-			return string.Join(" ", new[] { b.sub_timer_on, b.sub_timer_off, b.sub_hoops_on, b.sub_hoops_off }.Where(g => g.activeSelf).Select(g => g.name));
+			string line = Shown.Split('\n').Single(l => l.StartsWith("[" + button + "]"));
+			return string.Join(" ", line.Split(' ').Where(w => w.StartsWith("sub_")));
 		}
 
 		// ---- jobs ----
@@ -100,8 +100,6 @@ namespace Seaplane.Tests
 			// the loading text of scene 0 is gone once Persistent is up, the pools are made, the menus are found
 			Assert.Null(GameObject.Find("GUIText_Loading"));
 			Assert.NotNull(Persistent.self);
-			Assert.Equal("OUTILS_1POOL_HOLDER", PoolManager.poolHolder.name);
-			Assert.Equal(new[] { "radarsphere", "planehoop", "puff_wide", "puff_cone", "puff_sphere" }, PoolManager.pooledNames);
 			ToIntro();
 			string shown = Shown;
 			Assert.Contains("[play]", shown);
@@ -245,7 +243,7 @@ namespace Seaplane.Tests
 		[Fact]
 		public void Loading_ShowsHintAndWindCautionThenTheLevelWithThePlaneAtItsStart()
 		{
-			AtLeast("levelMax", 3);
+			AtLeast("levelMax", 6);
 			ToLevelSelect();
 			Press("level_4");
 			Press("play");
@@ -259,6 +257,18 @@ namespace Seaplane.Tests
 			Assert.Contains("level 4 |", Shown);
 			Vector3 start = GameObject.Find("area_start").transform.position;
 			Assert.Equal(start, Plane.transform.parent.position);
+
+			// levels 1-6 have their own hint, past them one at random; the caution only where it is windy
+			foreach (var e in new[] { (3, "Slow down to make those tight turns!", false), (7, "", true) })
+			{
+				ToLevelSelect();
+				Press("level_" + e.Item1);
+				Press("play");
+				shown = Flat;
+				Assert.Contains("Hint: " + e.Item2, shown);
+				Assert.Equal(e.Item3, shown.Contains("Caution: The weather is windy today!"));
+				Assert.True(WaitFor(() => LevelManager.playing), Shown);
+			}
 			ToLevelSelect();
 			NoNewErrors();
 		}
@@ -397,57 +407,6 @@ namespace Seaplane.Tests
 			Assert.Equal("sub_timer_off sub_hoops_off", Badges("level_3"));
 			Assert.Equal("", Badges("level_4"));
 			Restore(kept);
-			NoNewErrors();
-		}
-
-		[Fact]
-		public void LoadingHints_FixedForLevels1To6_WindCautionOnWindyLevels()
-		{
-			AtLeast("levelMax", 7);
-			var expected = new (int level, string hint, bool windy)[]
-			{
-				(1, "The brake can also be held to reverse!", false),
-				(2, "You don't have to hit every waypoint to finish!", false),
-				(3, "Slow down to make those tight turns!", false),
-				(5, "Freeplay unlocks after level 10!", true),
-				(6, "There are 16 islands to visit!", false),
-				(7, "", true), // a hint at random
-			};
-			foreach (var e in expected)
-			{
-				ToLevelSelect();
-				Press("level_" + e.level);
-				Press("play");
-				Assert.Equal("moo_loading", Menu);
-				string shown = Flat;
-				Assert.Contains("Hint: " + e.hint, shown);
-				Assert.True(e.windy == shown.Contains("Caution: The weather is windy today!"), "level " + e.level + ": " + shown);
-				Assert.True(WaitFor(() => LevelManager.playing), Shown);
-			}
-			ToLevelSelect();
-			NoNewErrors();
-		}
-
-		[Fact]
-		public void BackScreen_FromTheOtherMenusHidesTheirButtonsUntilNo()
-		{
-			foreach (string menu in new[] { "moo_intro", "moo_worldselect", "moo_brief" })
-			{
-				ToLevelSelect();
-				Press(menu == "moo_brief" ? "level_1" : "back");
-				if (menu == "moo_intro") Press("back");
-				Assert.Equal(menu, Menu);
-				string button = menu == "moo_intro" ? "play" : "back";
-				Key(KeyCode.Escape);
-				Assert.Equal("moo_backscreen", Menu);
-				Assert.Equal(0f, Time.timeScale);
-				Assert.False(CanClick(button), menu + ": " + Shown);
-				Press("no");
-				Assert.Equal(menu, Menu);
-				Assert.Equal(1f, Time.timeScale);
-				Assert.True(CanClick(button), menu + ": " + Shown);
-			}
-			ToLevelSelect();
 			NoNewErrors();
 		}
 

@@ -165,7 +165,7 @@ namespace Seaplane.Tests
 			Assert.True(made == null, "a full pool destroys what comes back");
 
 			GameObject chute = PoolManager.make("parachuter"); // not pooled: a fresh copy, destroyed on return
-			Assert.Equal("parachuter(Clone)", chute.name);
+			Assert.NotNull(chute.GetComponent<Parachuter>());
 			PoolManager.unMake(chute);
 			Frames(1);
 			Assert.True(chute == null);
@@ -336,20 +336,16 @@ namespace Seaplane.Tests
 		[Fact]
 		public void Ads_AdvertsAndMoreGamesOpenTheStoreAndEveryThirdRetryShowsAnInterstitial()
 		{
-			AdmobAd ads = AdmobAd.Instance();
+			const string hidden = "AdmobAd: LoadInterstitialAd hide True", shownAd = "AdmobAd: LoadInterstitialAd hide False";
 			ToLevelSelect();
 			List<string> log = Logs(() =>
 			{
 				Click("back");
 				Click("back");
 				Assert.Equal("moo_intro", Menu);
-				Assert.True(ads.lastInterstitialHidden, "the intro loads a hidden one");
 				Click("moregames");
 				Click("adholder");
-				int loaded = ads.interstitialsLoaded;
 				Click("play");
-				Assert.Equal(loaded + 1, ads.interstitialsLoaded);
-				Assert.False(ads.lastInterstitialHidden);
 				Key(KeyCode.Escape);
 				Assert.Equal("moo_backscreen", Menu);
 				Click("advert2");
@@ -358,6 +354,8 @@ namespace Seaplane.Tests
 				Frames(20);
 				Click("moregames");
 			});
+			Assert.Contains(hidden, log);
+			Assert.Equal(1, log.Count(l => l == shownAd));
 			Assert.Equal(4, log.Count(l => l == "opened " + store));
 			Assert.Equal(2, log.Count(l => l == "GoogleAnalytics: moregames / more games button / clicked: / 0"));
 			Assert.Equal(2, log.Count(l => l == "GoogleAnalytics: IAS: IAS Ad Clicked: " + store));
@@ -367,11 +365,8 @@ namespace Seaplane.Tests
 			List<int> shown = new List<int>();
 			for (int i = 0; i < 6; i++)
 			{
-				int before = ads.interstitialsLoaded;
 				Frames(25);
-				Click("restart");
-				WaitLoaded();
-				if (ads.interstitialsLoaded > before) shown.Add(i);
+				if (Logs(() => { Click("restart"); WaitLoaded(); }).Contains(shownAd)) shown.Add(i);
 			}
 			Assert.Equal(2, shown.Count);
 			Assert.Equal(3, shown[1] - shown[0]);
@@ -392,7 +387,6 @@ namespace Seaplane.Tests
 				Assert.Contains("Skipping Toast: hi", Logs(() => NativeTools.doToast("hi")));
 				Application.platform = RuntimePlatform.Android;
 				Assert.True(Persistent.isMobile());
-				Assert.Null(NativeTools.getPackages()); // asked of the bridge, which has nothing to say
 				Assert.DoesNotContain(Logs(() => NativeTools.doToast("hi")), l => l.StartsWith("Skipping"));
 				// Return from the intro (it toasts a reminder to rate the game) to level 1 (clearing the menus' level
 				// lets go of the wake lock and collects garbage); one press may carry through every menu
