@@ -153,10 +153,11 @@ namespace Seaplane
 			return "none";
 		}
 
+		static readonly string[] badges = { "sub_timer_on", "sub_timer_off", "sub_hoops_on", "sub_hoops_off" };
+
 		// the badges (timer and hoops, on or off) showing under owner, and not under another button
 		static string Badges(Component owner, MooClick button)
 		{
-			string[] badges = { "sub_timer_on", "sub_timer_off", "sub_hoops_on", "sub_hoops_off" };
 			return string.Concat(owner.GetComponentsInChildren<Transform>().Where(t => badges.Contains(t.name) && Visible(t) && t.GetComponentInParent<MooClick>() == button).Select(t => " " + t.name));
 		}
 

@@ -11,9 +11,9 @@ namespace Seaplane.Tests
 		static Game_Seaplane.gameState Fare { get { return Game_Seaplane.gState; } }
 
 		// goes on until the plane is past z, as a player watches it come up to a pier
-		static void Until(float z, int maxFrames = 1500)
+		static void Until(float z)
 		{
-			Assert.True(WaitFor(() => Plane.transform.position.z > z, maxFrames), Game.Status());
+			Assert.True(WaitFor(() => Plane.transform.position.z > z, 1500), Game.Status());
 		}
 
 		// throttle up, taxi and brake to a stop at the boarding pier (z=12): the passengers come out
