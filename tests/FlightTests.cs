@@ -119,6 +119,20 @@ namespace Seaplane.Tests
 			Assert.DoesNotContain("Throttle up", Shown);
 			Assert.Equal(Game_Seaplane.gameState.start2, Fare);
 			Assert.True(WaitFor(() => Plane.transform.position.z > at.z + 0.5f), Game.Status());
+
+			// a level with an intro shows it after 60 ticks, looking from its intro camera, before the fare starts
+			DeleteTestStuff level = ((GameObject)Resources.Load("lev_6", typeof(GameObject))).GetComponent<DeleteTestStuff>();
+			level.doShowIntro = true;
+			level.instructionText = "Welcome aboard!";
+			try
+			{
+				StartLevel(6);
+				Assert.Equal(Game_Seaplane.gameState.start, Fare);
+				Assert.True(WaitFor(() => Shown.Contains("Welcome aboard!"), 100), Shown);
+				Assert.Same(DeleteTestStuff.current.cam_intro_looktarg.transform, CameraFollow2D.self.camLookTarget);
+				Assert.True(WaitFor(() => !Instructor.isBusy && Fare == Game_Seaplane.gameState.start2, 300), Shown);
+			}
+			finally { level.doShowIntro = false; }
 		}
 
 		[Fact]

@@ -200,6 +200,7 @@ namespace Seaplane.Tests
 		public void LevelPack2_OpensAfterLevel5()
 		{
 			PlayerPrefs.SetInt("completed_4", 0);
+			PlayerPrefs.SetInt("shownWorld2Message", 0);
 			ToLevelSelect();
 			Press("back");
 			Assert.Contains("Finish level 5 to unlock level pack 2!", Shown);
@@ -207,6 +208,8 @@ namespace Seaplane.Tests
 
 			Complete(5);
 			Press("nextlevel");
+			Assert.Contains("The second levelpack is unlocked!", Shown);
+			Press("ok");
 			Press("back");
 			Assert.Equal("moo_worldselect", Menu);
 			Assert.Contains("Level pack 2 is unlocked!", Shown);

@@ -1,5 +1,6 @@
 // Stand-in for Unity's engine (UnityEngine): Object, GameObject, Component, Transform, Behaviour, MonoBehaviour.
-// A destroyed object compares equal to null and is false as a bool, as in Unity.
+// A destroyed object compares equal to null and is false as a bool, and a destroyed component's transform
+// throws MissingReferenceException, as in Unity.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -32,6 +33,8 @@ namespace UnityEngine
 
 		public override string ToString() { return name + " (" + GetType().FullName + ")"; }
 	}
+
+	public class MissingReferenceException : Exception { public MissingReferenceException(string message) : base(message) { } }
 
 	public enum SendMessageOptions { RequireReceiver, DontRequireReceiver }
 
@@ -163,7 +166,7 @@ namespace UnityEngine
 		internal GameObject owner;
 
 		public GameObject gameObject { get { return owner; } }
-		public Transform transform { get { return owner.transform; } }
+		public Transform transform { get { if (destroyed) throw new MissingReferenceException("The object of type '" + GetType().Name + "' has been destroyed but you are still trying to access it."); return owner.transform; } }
 		public override string name { get { return owner.name; } set { owner.name = value; } }
 		public string tag { get { return owner.tag; } set { owner.tag = value; } }
 

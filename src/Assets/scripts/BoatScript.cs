@@ -24,6 +24,7 @@ public class BoatScript : MonoBehaviour
 
     public static void cleanup()
     {
+        boats.RemoveAll(boat => boat == null);
         foreach (BoatScript boat in boats)
         {
             boat.resetMe();

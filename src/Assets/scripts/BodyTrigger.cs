@@ -18,7 +18,7 @@ public class BodyTrigger : MonoBehaviour
     void OnTriggerExit(Collider obj)
     {
       
-        if (obj.gameObject.tag == "OOBTrigger")
+        if (obj.gameObject.tag == "OOBTrigger" && inTriggerCount > 0)
         {
             inTriggerCount--;
             if (inTriggerCount == 0)

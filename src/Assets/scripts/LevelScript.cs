@@ -93,7 +93,6 @@ public class LevelScript : MonoBehaviour {
 			Game_Seaplane.fixedTick();
 		}
 		
-		shown_hint_intro = true;
 		if(doingHints() && !Persistent.disableIntroHints) {
 			if(DeleteTestStuff.current.doShowIntro && DeleteTestStuff.current.instructionText != string.Empty) {
 				if(script_frame_count > 60 && !shown_hint_intro) {

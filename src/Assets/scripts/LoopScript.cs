@@ -113,7 +113,7 @@ public class LoopScript : MonoBehaviour {
 	}
 	
 	public void scaleCallbackY(float inVal) {
-		transform.localScale = new Vector3(transform.localScale.x, inVal * 0.01f, transform.localScale.y);
+		transform.localScale = new Vector3(transform.localScale.x, inVal * 0.01f, transform.localScale.z);
 	}
 	
 	public bool collectable { get { return(!beenCollected);}}

@@ -133,7 +133,7 @@ public class MeshRadar : MonoBehaviour {
 							}
 							else {
 								texes[i].transform.localPosition = new Vector3(locVec.x, locVec.y, -0.12f);
-								if(texes[i].renderer.enabled == true) {
+								if(texes[i].renderer.enabled == false) {
 									texes[i].renderer.enabled = true;
 								}
 							}
@@ -149,7 +149,7 @@ public class MeshRadar : MonoBehaviour {
 							}
 							
 							if(Time.time > bonkCycle + 0.24f) {
-								bonkCycle = Time.time + 0.24f;
+								bonkCycle = Time.time;
 							}
 							float t = Time.time - bonkCycle;
 							float scalar = t * 2;

@@ -96,6 +96,9 @@ public class Missile : MonoBehaviour {
 	}
 	
 	public void asplode() {
+		if(currentState == stateType.finished) {
+			return;
+		}
 		if(currentState == stateType.flying) {
 			currentState = stateType.exploding;
 			TargetLocator.explosionAt(gameObject);

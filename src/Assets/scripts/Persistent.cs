@@ -91,9 +91,9 @@ public class Persistent : MonoBehaviour
 	void OnApplicationFocus (bool focusStatus)
 	{
 		if (focusStatus == false) {
-			paused = false;
-		} else {
 			paused = true;
+		} else {
+			paused = false;
 		}
 	}
 	

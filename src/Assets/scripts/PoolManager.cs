@@ -76,7 +76,7 @@ public class PoolManager : MonoBehaviour
 				if(pooledObjects[0]!=null){
 				while (pooledObjects[0].Count > 0) {
 					if (pooledObjects[0][0] != null) {
-						killGameObject (pooledObjects [0] [0], false);
+						DestroyImmediate (pooledObjects [0] [0]);
 							
 					}	
 					pooledObjects [0].RemoveAt (0);
@@ -84,6 +84,7 @@ public class PoolManager : MonoBehaviour
 				}
 				pooledObjects.RemoveAt (0);
 			}
+			pooledNames = null;
 		}
 	}
 
@@ -117,7 +118,7 @@ public class PoolManager : MonoBehaviour
 						 
 
 						foop.transform.parent = poolHolder.transform;
-						foop.name.Replace("_POOL","").Replace("(Clone)","").Replace("_REPOOL","");
+						foop.name = foop.name.Replace("_POOL","").Replace("(Clone)","").Replace("_REPOOL","");
 						foop.name+="_POOL";
 						foop.SetActive(false);
 
@@ -209,7 +210,7 @@ public class PoolManager : MonoBehaviour
 		if (inObj != null) {
 			string subName = inObj.name.Replace ("_POOL", "").Replace ("(Clone)", "").Replace ("_REPOOL", "");
 			
-			int targetID = pooledNames.IndexOf (subName);
+			int targetID = pooledNames == null ? -1 : pooledNames.IndexOf (subName);
 			//if the cap of waiting objects per class is reached, delete now!
 			
 			if (targetID > -1) {

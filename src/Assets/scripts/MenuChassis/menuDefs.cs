@@ -114,9 +114,9 @@ public class Moo_LevelPassed :MooMenu
 		GoogleAnalytics.LogEvent("gameplay", "levels completed", "all time", num_levels_completed );
 		
 		int unique_world_0 = PlayerPrefs.GetInt("world_0_highest",0);
-		int unique_world_1 = PlayerPrefs.GetInt("world_1_highest",0);
+		int unique_world_1 = PlayerPrefs.GetInt("world_1_highest",20);
 		
-		if(LevelManager.currentLevelID == 0)
+		if(LevelManager.currentWorld == 0)
 		{
 			if(LevelManager.currentLevelID > unique_world_0)
 			{
@@ -222,7 +222,7 @@ public class Moo_LevelPassed :MooMenu
 				MooManager.self.messageBoxOK("Congratulations!","Sandbox freeplay mode is unlocked!",new Moo_MessageBox.okFunction(LevelManager.doNextLevelAndInvokeRateScreen));
 			}
 			
-			if(LevelManager.currentLevelID == 9 &&
+			else if(LevelManager.currentLevelID == 4 &&
 			   PlayerPrefs.GetInt("shownWorld2Message",0) == 0 )
 			{
 				PlayerPrefs.SetInt("shownWorld2Message",1);
@@ -1163,9 +1163,10 @@ public class TT : MonoBehaviour
 		
 		var str = string.Format("{0:##,###.#}",inVal);
 		
-		if(str.IndexOf(".") == -1)
+		string dot = System.Globalization.NumberFormatInfo.CurrentInfo.NumberDecimalSeparator;
+		if(str.IndexOf(dot) == -1)
 		{
-			str += ".0";	
+			str += dot + "0";	
 		}
 		
 		return str;

@@ -218,7 +218,7 @@ public class Motorcycle_Controller : MonoBehaviour {
 	void Update () {
 
 		if (projector) {
-			projector.transform.eulerAngles = new Vector3(90,body.transform.rotation.y,0);
+			projector.transform.eulerAngles = new Vector3(90,body.transform.eulerAngles.y,0);
 		}
 		
 

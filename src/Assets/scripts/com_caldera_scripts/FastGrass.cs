@@ -91,7 +91,8 @@ public class FastGrass : MonoBehaviour
 	}
 
 	void Reset() {
-		updateOffsets();
+		if (_particles != null)
+			updateOffsets();
 	}
 
 	void updateOffsets()
