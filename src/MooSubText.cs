@@ -41,7 +41,9 @@ public class MooSubText : MonoBehaviour {
 
             if (backPanel && subMesh) {
                 Renderer rend = backPanel.GetComponent<Renderer>();
-                rend.bounds.Encapsulate(subMesh.GetComponent<Renderer>().bounds);
+                Bounds panelBounds = rend.bounds;
+                panelBounds.Encapsulate(subMesh.GetComponent<Renderer>().bounds);
+                rend.bounds = panelBounds;
             }
 
 			}

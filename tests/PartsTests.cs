@@ -214,6 +214,8 @@ namespace Seaplane.Tests
 
 			Serialiser.serialiseIntArray(n, new[] { 1, 2, 3, 4, 5 });
 			Assert.Equal(new[] { 1, 2, 3 }, Serialiser.loadIntArray(n, 3));
+			Serialiser.serialiseIntArray(n, new[] { 9, 8 }); // a shorter array leaves no old values behind
+			Assert.Equal(new[] { 9, 8 }, Serialiser.loadIntArray(n));
 			Assert.Contains("Serialiser - Attempt to serialise null string array", Logs(() => Serialiser.serialiseStringArray(n, null)));
 			for (int i = 0; i < 5; i++) PlayerPrefs.DeleteKey(Serialiser.prefix + n + i);
 		}
@@ -268,6 +270,17 @@ namespace Seaplane.Tests
 			text.wrapText = "one two three extraordinary four";
 			Assert.Equal("one two\nthree\nextraordinary\nfour", text.text);
 			Object.Destroy(text.gameObject);
+
+			MooSubText panelled = new GameObject("panelled").AddComponent<MooSubText>(); // a shadow text and a back panel
+			GameObject shadow = new GameObject("shadow"), panel = new GameObject("backPanel");
+			shadow.AddComponent<MeshRenderer>();
+			shadow.AddComponent<TextMesh>();
+			panel.AddComponent<MeshRenderer>();
+			shadow.transform.parent = panel.transform.parent = panelled.transform;
+			panelled.text = "<b>a longer line</b>";
+			Assert.Equal("a longer line", shadow.GetComponent<TextMesh>().text);
+			Assert.Equal(13f, panel.GetComponent<Renderer>().bounds.size.x, 3);
+			Object.Destroy(panelled.gameObject);
 		}
 
 		// ---- 32 tweens ----

@@ -135,7 +135,7 @@ public class CameraFollow2D : MonoBehaviour{
 
 	public void checkOrbit(){
 		this.mouseDown = Input.GetMouseButton(0);
-		if(Input.mousePosition.y < Screen.height * .5f || Input.mousePosition.y > Screen.height * 65f){
+		if(Input.mousePosition.y < Screen.height * .5f || Input.mousePosition.y > Screen.height * .65f){
 			this.mouseDown = false;
 		}
 		if(!this.mouseDown && this.drag_lifted_countdown > -1){

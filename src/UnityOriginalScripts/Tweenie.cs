@@ -27,7 +27,7 @@ public class Tweenie : MonoBehaviour
 
 	public static Tweenie makeTweenie(){
 		GameObject lm = new GameObject();
-		lm.AddComponent("Tweenie");
+		lm.AddComponent<Tweenie>();
 		Tweenie lt = lm.GetComponent <Tweenie>();
 
 

@@ -28,7 +28,6 @@ namespace UnityEngine
 		static readonly List<KeyValuePair<int, AsyncOperation>> pendingLoads = new List<KeyValuePair<int, AsyncOperation>>();
 		static readonly List<KeyValuePair<Object, float>> pendingDestroys = new List<KeyValuePair<Object, float>>();
 		static readonly List<Coroutine> coroutines = new List<Coroutine>();
-		static readonly Dictionary<string, Type> typesByName = new Dictionary<string, Type>();
 		static readonly Dictionary<Type, Dictionary<string, MethodInfo>> methods = new Dictionary<Type, Dictionary<string, MethodInfo>>();
 		static float fixedAccumulator;
 
@@ -130,25 +129,6 @@ namespace UnityEngine
 		{
 			mb.awoken = true;
 			Call(mb, "Awake", null);
-		}
-
-		internal static Type FindType(string name)
-		{
-			Type t;
-			if (!typesByName.TryGetValue(name, out t))
-			{
-				foreach (Assembly a in AppDomain.CurrentDomain.GetAssemblies())
-				{
-					Type[] types;
-					try { types = a.GetTypes(); }
-					catch (ReflectionTypeLoadException e) { types = e.Types.Where(x => x != null).ToArray(); }
-					t = types.FirstOrDefault(x => x.Name == name && typeof(Component).IsAssignableFrom(x));
-					if (t != null) break;
-				}
-				typesByName[name] = t;
-			}
-			if (t == null) throw new ArgumentException("AddComponent: no component class named " + name);
-			return t;
 		}
 
 		// Unity's serializer gives a scene or prefab component empty strings, arrays and lists for nulls

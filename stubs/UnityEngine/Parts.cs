@@ -77,11 +77,15 @@ namespace UnityEngine
 		public bool enabled = true;
 		public Material material;
 
-		// the box of the transform, or of the drawn text for a TextMesh
+		Bounds? setBounds;
+
+		// the box of the transform, or of the drawn text for a TextMesh, unless bounds were set
 		public Bounds bounds
 		{
+			set { setBounds = value; }
 			get
 			{
+				if (setBounds.HasValue) return setBounds.Value;
 				Vector3 s = transform.lossyScale;
 				Vector3 size = new Vector3(Math.Abs(s.x), Math.Abs(s.y), Math.Abs(s.z));
 				TextMesh text = GetComponent<TextMesh>();

@@ -108,6 +108,7 @@ public class DayNightManager : MonoBehaviour {
 			self.LB5Time = -1;
 			self.LB6Time = -1;
 			self.nextStrikeTime = -1;
+			self.lightningInProgress = false;
 			setDay ();
 		}
 	}

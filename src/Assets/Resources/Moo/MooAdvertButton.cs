@@ -66,6 +66,7 @@ public class MooAdvertButton : MooButton {
 			}
 			return;
 		}
+		if(Persistent.disableIAS)	return;
 		
 		if(IAS_Manager.Instance == null)	return;
 		if((isBackScreen && !IAS_Manager.Instance.Backscreen_IASReady) ||

@@ -121,6 +121,9 @@ public class Serialiser : MonoBehaviour {
 				string key = prefix + inName + i.ToString();
 				PlayerPrefs.SetInt(key, inInts[i]);
 			}
+			for (int i = inInts.Length; PlayerPrefs.HasKey(prefix + inName + i.ToString()); i++){
+				PlayerPrefs.DeleteKey(prefix + inName + i.ToString());
+			}
 		}else
 			warn("Attempt to serialise null int array");
 		PlayerPrefs.Save();
@@ -132,6 +135,9 @@ public class Serialiser : MonoBehaviour {
 				string key = prefix + inName + i.ToString();
 				PlayerPrefs.SetFloat(key, inFloats[i]);
 			}
+			for (int i = inFloats.Length; PlayerPrefs.HasKey(prefix + inName + i.ToString()); i++){
+				PlayerPrefs.DeleteKey(prefix + inName + i.ToString());
+			}
 		}else
 			warn("Attempt to serialise null float array");
 		PlayerPrefs.Save();
@@ -142,6 +148,9 @@ public class Serialiser : MonoBehaviour {
 			for (int i = 0; i < inStrings.Length; i++){
 				string key = prefix + inName + i.ToString();
 				PlayerPrefs.SetString(key, inStrings[i]);
+			}
+			for (int i = inStrings.Length; PlayerPrefs.HasKey(prefix + inName + i.ToString()); i++){
+				PlayerPrefs.DeleteKey(prefix + inName + i.ToString());
 			}
 		}else
 			warn("Attempt to serialise null string array");

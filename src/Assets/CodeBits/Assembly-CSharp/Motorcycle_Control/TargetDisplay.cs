@@ -31,6 +31,9 @@ public class TargetDisplay : MonoBehaviour {
 	}
 	
 	private void duplicateIndicator(){
+		indicatorList.Clear();
+		indicatorList_off.Clear();
+		indicatorList_Ground.Clear();
 		if (indicatorSource != null){
 			for (int i = 0; i < maxIndicators; i++){
 				GameObject g = (GameObject)GameObject.Instantiate(indicatorSource);
