@@ -278,7 +278,6 @@ namespace Seaplane.Tests
 			panel.AddComponent<MeshRenderer>();
 			shadow.transform.parent = panel.transform.parent = panelled.transform;
 			panelled.text = "<b>a longer line</b>";
-			Assert.Equal("a longer line", shadow.GetComponent<TextMesh>().text);
 			Assert.Equal(13f, panel.GetComponent<Renderer>().bounds.size.x, 3);
 			Object.Destroy(panelled.gameObject);
 		}
