@@ -21,6 +21,12 @@ public class MooLevelButton : MooButton {
 		}
 	}
 	
+	int numStars {
+		get {
+			return PlayerPrefs.GetInt("completed_"+getID.ToString(),0) + PlayerPrefs.GetInt("timePassed_"+getID.ToString(),0) * 2 + PlayerPrefs.GetInt("hoopsPassed_"+getID.ToString(),0) * 4;
+		}
+	}
+	
 	bool _isEnabled;
 	
 	bool _setOnce;
@@ -50,7 +56,7 @@ public class MooLevelButton : MooButton {
 				shouldUpdate=true;
 			}
 		}
-		if (_lastNumStars != PlayerPrefs.GetInt("completed_"+getID.ToString(),0)) {
+		if (_lastNumStars != numStars) {
 			shouldUpdate = true;
 		}
 		if (_lastForceEnable != Persistent.debug_enable_levels){
@@ -99,7 +105,7 @@ public class MooLevelButton : MooButton {
 		}else{
 			_lastNumAvailableLevels = PlayerPrefs.GetInt("levelMax2",0);	
 		}
-		_lastNumStars = PlayerPrefs.GetInt("completed_"+getID.ToString(),0);	
+		_lastNumStars = numStars;	
 		_lastForceEnable = Persistent.debug_enable_levels;
 		_lastWorld =  LevelManager.currentWorld;
 	}

@@ -380,13 +380,14 @@ namespace Seaplane.Tests
 		[Fact]
 		public void LevelButtons_Pack2UsesLevelMax2AndBadgesShowTimeAndHoopsOnUnlockedLevels()
 		{
-			var kept = Keep("levelMax", "levelMax2", "completed_4", "timePassed_1", "hoopsPassed_1", "timePassed_2", "hoopsPassed_2", "timePassed_3", "hoopsPassed_3", "timePassed_20", "hoopsPassed_20");
+			var kept = Keep("levelMax", "levelMax2", "completed_1", "completed_4", "timePassed_1", "hoopsPassed_1", "timePassed_2", "hoopsPassed_2", "timePassed_3", "hoopsPassed_3", "timePassed_20", "hoopsPassed_20");
 			PlayerPrefs.DeleteKey("timePassed_2");
 			PlayerPrefs.DeleteKey("hoopsPassed_2");
 			PlayerPrefs.SetInt("levelMax", 2);
 			PlayerPrefs.DeleteKey("levelMax2"); // pack 2 never played: its first level is open
+			PlayerPrefs.SetInt("completed_1", 1);
 			PlayerPrefs.SetInt("completed_4", 1);
-			PlayerPrefs.SetInt("timePassed_1", 1);
+			PlayerPrefs.SetInt("timePassed_1", 0);
 			PlayerPrefs.SetInt("hoopsPassed_1", 0);
 			PlayerPrefs.SetInt("timePassed_3", 1); // on a locked level: no badges
 			PlayerPrefs.SetInt("hoopsPassed_3", 1);
@@ -405,6 +406,10 @@ namespace Seaplane.Tests
 			Press("back");
 
 			ToLevelSelect(0);
+			Frames(20);
+			Assert.Equal("sub_timer_off sub_hoops_off", Badges("level_2"));
+			Complete(2); // a replay in time earns the timer badge, and the list shows it
+			Press("nextlevel");
 			Frames(20);
 			Assert.Equal("sub_timer_on sub_hoops_off", Badges("level_2"));
 			Assert.Equal("sub_timer_off sub_hoops_off", Badges("level_3"));
