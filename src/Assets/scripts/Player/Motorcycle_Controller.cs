@@ -290,7 +290,7 @@ public class Motorcycle_Controller : MonoBehaviour {
 	}
 	
 	static string formatTime (float inVal) {
-		string outVal = inVal.ToString("#.#");
+		string outVal = inVal.ToString("#.#", System.Globalization.CultureInfo.InvariantCulture);
 		
 		if (inVal < 0.1f) {
 			outVal = "0.0";
