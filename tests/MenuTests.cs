@@ -92,7 +92,7 @@ namespace Seaplane.Tests
 			return string.Join(" ", line.Split(' ').Where(w => w.StartsWith("sub_")));
 		}
 
-		// ---- jobs ----
+		// ---- through the menus ----
 
 		[Fact]
 		public void Start_ShowsLoadingThenTheIntroMenu()
@@ -375,7 +375,7 @@ namespace Seaplane.Tests
 			NoNewErrors();
 		}
 
-		// ---- rules ----
+		// ---- the rules behind them ----
 
 		[Fact]
 		public void LevelButtons_Pack2UsesLevelMax2AndBadgesShowTimeAndHoopsOnUnlockedLevels()

@@ -64,7 +64,7 @@ namespace Seaplane.Tests
 
 		static AudioSource[] Sources { get { return SoundHandler.self.GetComponentsInChildren<AudioSource>(); } }
 
-		// ---- 28 sound ----
+		// ---- sound ----
 		[Fact]
 		public void Sound_EachClipHasASourceButtonsPlayThemAndHintsHoldThem()
 		{
@@ -93,7 +93,7 @@ namespace Seaplane.Tests
 			Assert.Contains(sources.Single(s => s.isPlaying).clip, sh.chatterClips);
 		}
 
-		// ---- 29 pooled effects ----
+		// ---- pooled effects ----
 		[Fact]
 		public void PooledEffects_PuffGrowsSettlesAndGoesWhileThePoolKeepsItsOriginals()
 		{
@@ -183,7 +183,7 @@ namespace Seaplane.Tests
 			Assert.True(WaitFor(() => wide == null, 200));
 		}
 
-		// ---- 30 saved arrays ----
+		// ---- saved arrays ----
 		[Fact]
 		public void SavedArrays_UnitTestRoundTripsIntsFloatsAndStringsThroughThePrefsFile()
 		{
@@ -220,7 +220,7 @@ namespace Seaplane.Tests
 			for (int i = 0; i < 5; i++) PlayerPrefs.DeleteKey(Serialiser.prefix + n + i);
 		}
 
-		// ---- 31 text formats ----
+		// ---- text formats ----
 		[Fact]
 		public void TextFormats_ColouredTitlesWrappedHintsAndGroupedPrices()
 		{
@@ -282,7 +282,7 @@ namespace Seaplane.Tests
 			Object.Destroy(panelled.gameObject);
 		}
 
-		// ---- 32 tweens ----
+		// ---- tweens ----
 		[Fact]
 		public void Tweens_MenusGrowInAndAnOffHoopShrinksWhenTheHoopIsTouched()
 		{
@@ -344,7 +344,7 @@ namespace Seaplane.Tests
 			Assert.Empty(run(true, null, false));
 		}
 
-		// ---- 33 ads, adverts, analytics, more games ----
+		// ---- ads, adverts, analytics, more games ----
 		[Fact]
 		public void Ads_AdvertsAndMoreGamesOpenTheStoreAndEveryThirdRetryShowsAnInterstitial()
 		{
@@ -384,7 +384,7 @@ namespace Seaplane.Tests
 			Assert.Equal(3, shown[1] - shown[0]);
 		}
 
-		// ---- 34 native calls ----
+		// ---- native calls ----
 		[Fact]
 		public void NativeCalls_GoThroughTheBridgeOnlyOnAndroidAndTheEditorSkipsToasts()
 		{
@@ -414,7 +414,7 @@ namespace Seaplane.Tests
 			Assert.Empty(Session.errors.Skip(errors));
 		}
 
-		// ---- 35 scenery ----
+		// ---- scenery ----
 		[Fact]
 		public void Scenery_BoatsSailLightsBlinkAtNightFlagsFlapAndParachutersGoWithTheirLevel()
 		{
@@ -539,7 +539,7 @@ namespace Seaplane.Tests
 			Assert.StartsWith("Control " + (LastTouch.lastTouch - 1) + "len: 1\n0: 0 ", touches.text);
 		}
 
-		// ---- 36 editor shortcuts ----
+		// ---- editor shortcuts ----
 		[Fact]
 		public void EditorShortcuts_PickALevelJumpToThePiersStrikeRestartAndComplete()
 		{
@@ -569,7 +569,7 @@ namespace Seaplane.Tests
 			finally { Editor(false); }
 		}
 
-		// ---- 22 lightning timing ----
+		// ---- lightning timing ----
 		[Fact]
 		public void Lightning_StrikesOnItsOwnWithin20To40sAndFlashesUpAndBackIn038s()
 		{
