@@ -26,13 +26,13 @@ public class Tweenie : MonoBehaviour
 	bool instant;
 
 	public static Tweenie makeTweenie(){
-		GameObject lm = new GameObject();
-		lm.AddComponent<Tweenie>();
-		Tweenie lt = lm.GetComponent <Tweenie>();
+		GameObject tweenerObject = new GameObject();
+		tweenerObject.AddComponent<Tweenie>();
+		Tweenie tweenie = tweenerObject.GetComponent <Tweenie>();
 
 
-		lm.name = "Tweener";
-		return lt;
+		tweenerObject.name = "Tweener";
+		return tweenie;
 	}
 
 	void Start()
@@ -68,10 +68,7 @@ public class Tweenie : MonoBehaviour
 				}
 
 
-				float cm = Mathf.Cos( counter * Mathf.PI /180);
-				
-				float lm = cm * initialDistance;
-				outPos = endPos-lm;
+				outPos = endPos-Mathf.Cos( counter * Mathf.PI /180) * initialDistance;
 
 				if(instant)
 				{

@@ -32,14 +32,11 @@ public class Puff : Poolable {
 						_velo = 10f * m_Speed;
 					}
 				
-					float a = Mathf.Cos(_counter * 0.017453292f);
-					float b = a * _initialDistance;
-					
-					_outScale = m_targetScale - b;
+					_outScale = m_targetScale - Mathf.Cos(_counter * Mathf.Deg2Rad) * _initialDistance;
 				}else{
 					_counter += m_Speed * 2f;
 					_velo *= 0.94f;
-					_outScale = m_targetScale + Mathf.Cos(_counter * 0.017453292f) * _velo * _sign;
+					_outScale = m_targetScale + Mathf.Cos(_counter * Mathf.Deg2Rad) * _velo * _sign;
 					
 					if (_counter >= 450f){
 						_counter = 450f;

@@ -37,7 +37,7 @@ public class TargetDisplay : MonoBehaviour {
 		if (indicatorSource != null){
 			for (int i = 0; i < maxIndicators; i++){
 				GameObject g = (GameObject)GameObject.Instantiate(indicatorSource);
-				indicatorList.Add(g as GameObject);
+				indicatorList.Add(g);
 				g.transform.parent = indicatorSource.transform.parent;
 				g.transform.localScale = indicatorSource.transform.localScale;
 				g.SetActive(false);
@@ -130,7 +130,7 @@ public class TargetDisplay : MonoBehaviour {
 		List<Game_Missile> targets_Ground = TargetLocator.checkConeOfInfluence(inObject, inVectorDown, 50f);
 		_lastNumValidGroundTargets = 0;
 		_closestValidGroundTarget = null;
-		float z = -1f;
+		float closestDistance = -1f;
 		for (int i = 0; i < maxIndicators; i++){
 			if (i < targets_Ground.Count){
 
@@ -144,8 +144,8 @@ public class TargetDisplay : MonoBehaviour {
 					
 					if (Motorcycle_Controller.self != null){
 						float d = (targets_Ground[i].transform.position - Motorcycle_Controller.self.body.transform.position).magnitude;
-						if (d < z || z == -1f){
-							z = d;
+						if (d < closestDistance || closestDistance == -1f){
+							closestDistance = d;
 							_closestValidGroundTarget = targets_Ground[i].gameObject;
 						}
 					}
@@ -158,7 +158,7 @@ public class TargetDisplay : MonoBehaviour {
 			}
 		}
 		
-		_closestValidTargetDistance = z;
+		_closestValidTargetDistance = closestDistance;
 		
 	}
 }

@@ -16,14 +16,14 @@ public class TargetLocator : MonoBehaviour {
 	}
 	
 	static public int numTargsExploded(){
-		int j = 0;
-		foreach(Game_Missile mt_n in activeList)
+		int numExploded = 0;
+		foreach(Game_Missile target in activeList)
 		{
-			if ( (mt_n.health <= 0) || (mt_n.bombed)){
-				j++;
+			if ( (target.health <= 0) || (target.bombed)){
+				numExploded++;
 			}
 		}
-		return j;
+		return numExploded;
 	}
 	
 	static public int numTargsLeft(){
