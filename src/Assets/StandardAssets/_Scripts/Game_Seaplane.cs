@@ -186,7 +186,7 @@ public class Game_Seaplane : MonoBehaviour
             if (delayOver)
             {
                 float curSpeed = Motorcycle_Controller.self.body.velocity.magnitude;
-                bool waitingForSlowdown = curSpeed < 1;
+                bool slowedDown = curSpeed < 1;
 
                 if (LevelManager.currentLevelID == 0) if (!shownBrake)
                         {
@@ -218,7 +218,7 @@ public class Game_Seaplane : MonoBehaviour
                     Instructor.hideAllInstruction();
                 }
 
-                if (BoardingTriggers.inPickupArea && waitingForSlowdown)
+                if (BoardingTriggers.inPickupArea && slowedDown)
                 {
                     Instructor.hideAllInstruction();
                     if (LevelManager.isFreeplay)
@@ -455,9 +455,9 @@ public class Game_Seaplane : MonoBehaviour
             }
 
                 float curSpeed = Motorcycle_Controller.self.body.velocity.magnitude;
-                bool waitingForSlowdown = curSpeed < 1;
+                bool slowedDown = curSpeed < 1;
 
-            if (BoardingTriggers.inExitArea && waitingForSlowdown)
+            if (BoardingTriggers.inExitArea && slowedDown)
             {
                 Instructor.hideAllInstruction();
                 gState = gameState.unpinching;

@@ -583,8 +583,8 @@ public class Motorcycle_Controller : MonoBehaviour {
 				
 				//roll/pitch
 				var desiredRoll  = rollMax * ControlHandler.horzAmount;
-				var currYaw = getRollDegrees();
-				var rollReq = (desiredRoll - currYaw) * 0.08f;
+				var currRoll = getRollDegrees();
+				var rollReq = (desiredRoll - currRoll) * 0.08f;
 				
 				body.angularVelocity += Quaternion.identity * (body.transform.forward * yawForce * ControlHandler.horzAmount) * rollReq;
 				body.angularVelocity += Quaternion.identity * (body.transform.right * -pitchForce * 0.1f * ControlHandler.horzAmount);
@@ -610,8 +610,8 @@ public class Motorcycle_Controller : MonoBehaviour {
 			if (!onGround) {
 				// roll/pitch
 				var desiredRoll  = rollMax * ControlHandler.horzAmount;
-				var currYaw = getRollDegrees();
-				var rollReq = (-desiredRoll - currYaw) * 0.08f;
+				var currRoll = getRollDegrees();
+				var rollReq = (-desiredRoll - currRoll) * 0.08f;
 				
 				body.angularVelocity += Quaternion.identity * (body.transform.forward * yawForce * ControlHandler.horzAmount) * rollReq;
 				body.angularVelocity += Quaternion.identity * (body.transform.right * -pitchForce * 0.1f * ControlHandler.horzAmount);
