@@ -97,10 +97,7 @@ public class LevelScript : MonoBehaviour {
 			if(DeleteTestStuff.current.doShowIntro && DeleteTestStuff.current.instructionText != string.Empty) {
 				if(script_frame_count > 60 && !shown_hint_intro) {
 					Instructor.hideAllInstruction();
-					string denyText = string.Empty;
-					
-					denyText = DeleteTestStuff.current.instructionText;
-					Instructor.flashTimed(denyText, 104, string.Empty);
+					Instructor.flashTimed(DeleteTestStuff.current.instructionText, 104, string.Empty);
 					CameraFollow2D.self.camLookTarget = DeleteTestStuff.current.cam_intro_looktarg.transform;
 					CameraFollow2D.self.camPosTarget = DeleteTestStuff.current.cam_intro_targpos.transform;
 					CameraFollow2D.instantUpdate();

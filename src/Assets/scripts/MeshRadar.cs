@@ -43,21 +43,21 @@ public class MeshRadar : MonoBehaviour {
 		shortestObject = null;
 		
 		if(Game_Seaplane.gState == Game_Seaplane.gameState.flight && BoardingTriggers.exitTrigger != null) {
-			cVal(BoardingTriggers.exitTrigger.gameObject);
+			checkClosest(BoardingTriggers.exitTrigger.gameObject);
 		}
 		
 		foreach(LoopScript go in LoopScript.activeLoops) {
 			if(go.collectable) {
-				cVal(go.gameObject);
+				checkClosest(go.gameObject);
 			}
 		}
 		
 		if(Game_Seaplane.gState == Game_Seaplane.gameState.start2 && BoardingTriggers.pickupTrigger != null) {
-			cVal(BoardingTriggers.pickupTrigger.gameObject);
+			checkClosest(BoardingTriggers.pickupTrigger.gameObject);
 		}
 	}
 	
-	private void cVal(GameObject go) {
+	private void checkClosest(GameObject go) {
 		if(go != null) {
 			float mag = (go.gameObject.transform.position - Motorcycle_Controller.self.transform.position).magnitude;
 			if(mag < shortestDistance) {

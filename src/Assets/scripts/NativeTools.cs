@@ -63,7 +63,7 @@ public class NativeTools
 		{
 			AndroidJNI.AttachCurrentThread ();
 			AndroidJavaClass jc = new AndroidJavaClass("com.sickle.lockpack.Locky");
-			int t = jc.CallStatic<int>("simClick",0);
+			jc.CallStatic<int>("simClick",0);
 		}		
 	}
 	

@@ -8,7 +8,7 @@ public class PoolManager : MonoBehaviour
 	public static bool disableMe = false;
 
 	
-	public static GameObject foop;
+	public static GameObject lastPooled;
 
 	public static int poolMax = 1;
 	
@@ -96,16 +96,16 @@ public class PoolManager : MonoBehaviour
 		if (!disableMe) {
 			clearPools ();
 			if (useCache) {
-				List<string> pooledNames3 = new List<string> ();
+				List<string> names = new List<string> ();
 				
-				pooledNames3.Add ("radarsphere");
-				pooledNames3.Add ("planehoop");
-				pooledNames3.Add ("puff_wide");
-				pooledNames3.Add ("puff_cone");
-				pooledNames3.Add ("puff_sphere");
+				names.Add ("radarsphere");
+				names.Add ("planehoop");
+				names.Add ("puff_wide");
+				names.Add ("puff_cone");
+				names.Add ("puff_sphere");
 				
 				
-				pooledNames = pooledNames3;	
+				pooledNames = names;	
 				
 				
 				for (int a = 0; a < pooledNames.Count; a++) {
@@ -114,13 +114,13 @@ public class PoolManager : MonoBehaviour
 				
 				for (int a = 0; a < pooledNames.Count; a++) {
 					for (int b = 0; b < poolMax; b++) {
-						pooledObjects[a].Add(foop = inst (pooledNames[a]));
+						pooledObjects[a].Add(lastPooled = inst (pooledNames[a]));
 						 
 
-						foop.transform.parent = poolHolder.transform;
-						foop.name = foop.name.Replace("_POOL","").Replace("(Clone)","").Replace("_REPOOL","");
-						foop.name+="_POOL";
-						foop.SetActive(false);
+						lastPooled.transform.parent = poolHolder.transform;
+						lastPooled.name = lastPooled.name.Replace("_POOL","").Replace("(Clone)","").Replace("_REPOOL","");
+						lastPooled.name+="_POOL";
+						lastPooled.SetActive(false);
 
 					}
 				}
@@ -197,10 +197,9 @@ public class PoolManager : MonoBehaviour
 	public static GameObject inst (string inString)
 	{
 		if (!disableMe) {
-			return (GameObject)GameObject.Instantiate (	(GameObject)Resources.Load (inString, typeof(GameObject))	);
+			return (GameObject)GameObject.Instantiate (	Resources.Load (inString, typeof(GameObject))	);
 		} else {
-			GameObject inum = new GameObject ("PoolManager is Disabled");
-			return inum;
+			return new GameObject ("PoolManager is Disabled");
 		}
 	}
 

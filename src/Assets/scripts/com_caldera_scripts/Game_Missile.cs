@@ -53,8 +53,8 @@ public class Game_Missile : MonoBehaviour {
 
             if (!shownFireHint && TargetLocator.numTargsExploded() == 0)
             {
-                bool inVal = (Motorcycle_Controller.self.transform.position - AirportManager.currentMidPoint.transform.position).magnitude < 14;
-                if (inVal && !last_closeEnough)
+                bool closeEnough = (Motorcycle_Controller.self.transform.position - AirportManager.currentMidPoint.transform.position).magnitude < 14;
+                if (closeEnough && !last_closeEnough)
                 {
                     Motorcycle_Controller.self.transform.LookAt(AirportManager.currentMidPoint.transform);
                     if (DeleteTestStuff.showTutorial)
@@ -64,7 +64,7 @@ public class Game_Missile : MonoBehaviour {
                     }
                     shownFireHint = true;
                 }
-                last_closeEnough = inVal;
+                last_closeEnough = closeEnough;
             }
 
         }
@@ -112,14 +112,14 @@ public class Game_Missile : MonoBehaviour {
         }
 
         missileTimer = 40;
-        GameObject missile = PoolManager.make("missile");
+        GameObject missileObject = PoolManager.make("missile");
 
-        Missile missile2 = missile.GetComponent<Missile>();
-        missile2.transform.position = Motorcycle_Controller.self.transform.position + Motorcycle_Controller.self.transform.right * inSign * 0.24f + Motorcycle_Controller.self.transform.up * -0.24f + Motorcycle_Controller.self.transform.forward * 0.24f;
-        missile2.transform.forward = Motorcycle_Controller.self.transform.forward;
+        Missile missile = missileObject.GetComponent<Missile>();
+        missile.transform.position = Motorcycle_Controller.self.transform.position + Motorcycle_Controller.self.transform.right * inSign * 0.24f + Motorcycle_Controller.self.transform.up * -0.24f + Motorcycle_Controller.self.transform.forward * 0.24f;
+        missile.transform.forward = Motorcycle_Controller.self.transform.forward;
 
-        missile2.gameObject.SetActive(true);
-        missile2.launch(TargetDisplay.lastValidMissileTarget);
+        missile.gameObject.SetActive(true);
+        missile.launch(TargetDisplay.lastValidMissileTarget);
 
         numPendingMissiles++;
     }
