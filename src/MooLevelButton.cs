@@ -116,11 +116,11 @@ public class MooLevelButton : MooButton {
 	}
 	
 	public override void performClick () {
-		temporaryFunction();
+		handleClick();
 	}
 	
 	
-	void temporaryFunction(){
+	void handleClick(){
 		SoundHandler.playClip(SoundHandler.self.clip_button,true);		
 		if (hideIngamePanel) {
 			if (_isEnabled) {

@@ -93,23 +93,23 @@ public class MooMenu : MonoBehaviour {
 			gameObject.SetActive(false);
 		}
         if (state == stateType.popping_up) {
-            float change = getScale().x;
-            float change2 = getScale().y;
-            if (change > 0.99f) change = 1.0f;
-            if (change2 > 0.99f) change2 = 1.0f;
-            setScale(change,change2);
-            if (change == 1f && change2 == 1) {
+            float scaleX = getScale().x;
+            float scaleY = getScale().y;
+            if (scaleX > 0.99f) scaleX = 1.0f;
+            if (scaleY > 0.99f) scaleY = 1.0f;
+            setScale(scaleX,scaleY);
+            if (scaleX == 1f && scaleY == 1) {
                 state = stateType.state_up;
                 didPopUp();
             }
         }
         if (state == stateType.popping_down) {
-            float change = getScale().x;
-            float change2 = getScale().y;
-            if (change < 0.01f) change = 0.0f;
-            if (change2 < 0.01f) change2 = 0.0f;
-            setScale(change,change2);
-            if (change == 0f && change2 == 0f) {
+            float scaleX = getScale().x;
+            float scaleY = getScale().y;
+            if (scaleX < 0.01f) scaleX = 0.0f;
+            if (scaleY < 0.01f) scaleY = 0.0f;
+            setScale(scaleX,scaleY);
+            if (scaleX == 0f && scaleY == 0f) {
                 state = stateType.state_down;
                 MooManager.menu_did_close(this);
                 didPopDown();

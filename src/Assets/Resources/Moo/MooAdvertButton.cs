@@ -35,10 +35,10 @@ public class MooAdvertButton : MooButton {
 			if((isBackScreen && IAS_Manager.Instance.Backscreen_IASReady) || 
 				(!isBackScreen && IAS_Manager.Instance.Main_IASReady))
 			{
-				int x = 1;
-				if(isBackScreen)	x = backScreenID;
+				int adIndex = 1;
+				if(isBackScreen)	adIndex = backScreenID;
 				
-				url = IAS_Manager.Instance.GetAdURL(x,isBackScreen);
+				url = IAS_Manager.Instance.GetAdURL(adIndex,isBackScreen);
 				IAS_Manager.Instance.IAS_Log.LogEvent("IAS Clicks",
 					StaticBits.bundleID + " " + (isBackScreen ? "(backscreen)":"(main)"),
 					url.Replace("https://play.google.com/store/apps/details?id=",string.Empty),0);
@@ -74,13 +74,13 @@ public class MooAdvertButton : MooButton {
 		
 		if(adPending && fixedFrameCount%20 == 0 )
 		{
-			int x = 1;
-			if(isBackScreen)	x = backScreenID;
+			int adIndex = 1;
+			if(isBackScreen)	adIndex = backScreenID;
 			
-			if(IAS_Manager.Instance.GetAdTexture(x,isBackScreen) != null)
+			if(IAS_Manager.Instance.GetAdTexture(adIndex,isBackScreen) != null)
 			{
-				url = IAS_Manager.Instance.GetAdURL(x,isBackScreen);
-				Texture t = IAS_Manager.Instance.GetAdTexture(x,isBackScreen);
+				url = IAS_Manager.Instance.GetAdURL(adIndex,isBackScreen);
+				Texture t = IAS_Manager.Instance.GetAdTexture(adIndex,isBackScreen);
 				
 				setTexture(t);
 			}

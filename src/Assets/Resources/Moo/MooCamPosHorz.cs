@@ -48,9 +48,9 @@ public class MooCamPosHorz : MonoBehaviour {
 		
 		if(tempDisable)
 		{
-			Vector3 test = MooCam.cam.WorldToScreenPoint(transform.position);
+			Vector3 screenPos = MooCam.cam.WorldToScreenPoint(transform.position);
 			
-			float newValue = test.x / Screen.width;
+			float newValue = screenPos.x / Screen.width;
 			
 			m_horzVal = newValue;
 		}
