@@ -333,7 +333,7 @@ public class LevelManager : MonoBehaviour {
 		MissileHandler.cleanUp();
 		TargetLocator.cleanup();
 		TargetDisplay.cleanup();
-		Screen.sleepTimeout= -2;
+		Screen.sleepTimeout= SleepTimeout.SystemSetting;
 		iPhoneSettings.screenCanDarken = true;
 		
 		NativeTools.clearWakeLock();

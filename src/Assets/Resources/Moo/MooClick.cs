@@ -12,7 +12,7 @@ public class MooClick : MonoBehaviour {
 	
 	
 	
-	Collider myTexture;
+	Collider myCollider;
 	bool initialised;
 	int clickTimer;
 	RaycastHit hitInfo;
@@ -51,9 +51,9 @@ public class MooClick : MonoBehaviour {
 	}
 	
 	//must be run before the script will work
-	public void initialise(Collider inTexture)
+	public void initialise(Collider inCollider)
 	{
-		myTexture = inTexture;
+		myCollider = inCollider;
 		initialised = true;
 	}
 	
@@ -83,7 +83,7 @@ public class MooClick : MonoBehaviour {
 				{
 					Ray r = MooCam.cam.ScreenPointToRay(item.position);
 				
-					if(Physics.Raycast(r, out hitInfo, castDist) && hitInfo.collider == myTexture)
+					if(Physics.Raycast(r, out hitInfo, castDist) && hitInfo.collider == myCollider)
 					{
 						LastTouch.lastTouch = 0;
 						
@@ -128,7 +128,7 @@ public class MooClick : MonoBehaviour {
 			{
 				Ray r = MooCam.cam.ScreenPointToRay(Input.mousePosition);
 				
-				if(Physics.Raycast(r, out hitInfo, castDist) && hitInfo.collider == myTexture)
+				if(Physics.Raycast(r, out hitInfo, castDist) && hitInfo.collider == myCollider)
 				{
 					
 					calculateHitInfo(hitInfo);
@@ -145,7 +145,7 @@ public class MooClick : MonoBehaviour {
 	public bool clicked()
 	{
 		
-		if(myTexture == null)	{
+		if(myCollider == null)	{
 			return false;
 		}
 		
@@ -179,7 +179,7 @@ public class MooClick : MonoBehaviour {
 				
 				
 				
-				if(Physics.Raycast(r, out hitInfo, castDist) && hitInfo.collider == myTexture)
+				if(Physics.Raycast(r, out hitInfo, castDist) && hitInfo.collider == myCollider)
 				{
 					touchEnded = false;
 				}
@@ -220,7 +220,7 @@ public class MooClick : MonoBehaviour {
 				
 			if(Physics.Raycast(r, out hitInfo, castDist))
 			{
-				if(hitInfo.collider == myTexture)
+				if(hitInfo.collider == myCollider)
 				{
 					
 					if(Input.GetMouseButtonDown(0))

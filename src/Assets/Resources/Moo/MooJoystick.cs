@@ -42,7 +42,7 @@ public class MooJoystick : MonoBehaviour {
 	static float lowPassKernelWidthInSeconds = 1;
 	
 	
-	bool cachedValue = false;
+	bool shakeDetected = false;
 	
 	//all values in units^2
 	static float shakeDetectionThreshold = 1.0983039f;
@@ -219,16 +219,16 @@ public class MooJoystick : MonoBehaviour {
 		if (deltaAcceleration.sqrMagnitude >= shakeDetectionThreshold ) 
 		{  
 			Debug.Log("Shake event!");
-			cachedValue = true;
+			shakeDetected = true;
 		}
 	}
 	
 	
 	public bool wasShaken{
 		get{
-			if(cachedValue)
+			if(shakeDetected)
 			{
-				cachedValue = false;
+				shakeDetected = false;
 				return true;	
 			}else{
 				return false;	

@@ -157,7 +157,7 @@ public class Moo_LevelPassed :MooMenu
 			}
 
 			tallyTime = 0.0f;
-			tallyTimeMax = (float)Motorcycle_Controller.timeLeft;
+			tallyTimeMax = Motorcycle_Controller.timeLeft;
 	
 			if(Motorcycle_Controller.timeLeft > 0.0f)
 			{
