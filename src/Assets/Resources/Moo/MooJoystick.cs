@@ -154,19 +154,19 @@ public class MooJoystick : MonoBehaviour {
 			
 			
 			
-			float inf = 0;
-			float inf2 = 0;
+			float xInput = 0;
+			float yInput = 0;
 			
 			if(!ControlHandler.tilt_enabled && fingerDown==false && verticalOnly==false)
 			{
-				if(inf == 0)
+				if(xInput == 0)
 				{
 					xPos += (0 - xPos) / 10f;
 				}
 				xPos = 0;
 				
 				
-				if(inf2 == 0)
+				if(yInput == 0)
 				{
 					yPos += (0 - yPos) / 10f;
 				}
